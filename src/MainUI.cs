@@ -467,7 +467,7 @@ public class MainUI : MonoBehaviour
         // The same handler serves both result screens. isPassLevel, set in SetUnit, decides
         // between a doubled reward and a revive. SetUnit must run before this button can be
         // clicked.
-        ThirdPartAdvertisement.PlayVideo(isPassLevel ? AdvertiseType.doublereward : AdvertiseType.revive, (finish) =>
+        ThirdPartAdvertisement.PlayVideo(isPassLevel ? AdvertiseType.doublecoin : AdvertiseType.revivereward, (finish) =>
         {
             if (finish)
             {

@@ -10,7 +10,7 @@ using Tools;
 public class ServerDataSystem 
 {
     public PlayerData PlayerLocalData = null;
-    public ConfigDesc Config = null;
+    public ConfigDesc Config;
     static private ServerDataSystem g_Instance = null;
     static public ServerDataSystem GetInstance()
     {
@@ -141,7 +141,7 @@ public class ServerDataSystem
         }
     }
 
-    public void LockWeapon(int WeaponID, bool SaveToFile)
+    public void LockWeapon(int WeaponID, bool SaveToFile = true)
     {
         if (PlayerLocalData.OwnWeaponDict.ContainsKey(WeaponID))
         {
@@ -152,7 +152,7 @@ public class ServerDataSystem
             }
         }
     }
-    public void AddCoin(decimal coin, bool SaveToFile)
+    public void AddCoin(decimal coin, bool SaveToFile = true)
     {
         PlayerLocalData.Coin += coin;
         if (SaveToFile)
@@ -182,7 +182,7 @@ public class ServerDataSystem
         }
     }
 
-    public void ChangeCurWeapon(int WeaponID, bool SavetToFile)
+    public void ChangeCurWeapon(int WeaponID, bool SavetToFile = true)
     {
         if (PlayerLocalData.OwnWeaponDict.ContainsKey(WeaponID))
         {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FF_CreateCollection;
 
 
 public class UITalk : MonoBehaviour

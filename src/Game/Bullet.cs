@@ -2,14 +2,6 @@ using System;
 using UnityEngine;
 namespace Game
 {
-    public enum BulletState
-    {
-        Ready,
-        Move,
-        Blast,
-        MoveEnd,
-        HitOther
-    }
     /// <summary>
     /// A bullet runs through states: Ready places it, Move advances it, and a hit or reaching range
     /// leads to Blast, MoveEnd or HitOther, each of which ends in death.

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Game.Event;
-using Game.Common;
 using System.Collections.Generic;
 
 namespace Game
@@ -345,7 +343,7 @@ namespace Game
             Vector3 vDir =  (m_Treasure.transform.position - m_Camera.transform.position).normalized;
             
             Vector3 vDest = m_Treasure.transform.position - vDir * 3f;
-            m_Move.MoveTo(vDest, Common.Tools.MathTool.ForwardToAngle(vDir), 30, 20f, 2f, callback);
+            m_Move.MoveTo(vDest, Tools.MathTool.ForwardToAngle(vDir), 30, 20f, 2f, callback);
         }
 
         public void WaitStage(float waitTime, System.Action callback = null)
@@ -375,7 +373,7 @@ namespace Game
 
         public Vector3 WorldToUIPos(Vector3 vPos)
         {
-            return Common.Tools.MathTool.WorldPosToNGUIPos(m_Camera, vPos);
+            return Tools.MathTool.WorldPosToNGUIPos(m_Camera, vPos);
         }
 
         public void LoadScene(string SceneName)

@@ -8,7 +8,7 @@ namespace Game
         /// Scales by powers of a thousand, adds a suffix and shows fixNum decimals, e.g. 1234567
         /// with fixNum 2 gives "1.23m". Decimal tops out near 7.9e28, which shows as about 79228ae.
         /// </summary>
-        static public string FormatCoin(decimal coin, int fixNum)
+        static public string FormatCoin(decimal coin, int fixNum = 2)
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             // The "." in this custom format prints the current culture's decimal separator.

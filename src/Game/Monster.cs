@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
 using Game;
-using Controller;
 using Tools;
-using Game.Data;
-using Game.UI;
 
 namespace Game
 {

@@ -21,7 +21,7 @@ namespace Game
 
         Transform m_Trans;
         bool m_bIsTurning = false;
-        StageDesc m_CurDesc = null;
+        StageDesc m_CurDesc;
         Transform m_ShipTrans;
 
         decimal m_TotalHp = 0;

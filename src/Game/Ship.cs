@@ -1,5 +1,3 @@
-using Controller;
-using Game.Data;
 using Tools;
 using UnityEngine;
 using System;

@@ -1,0 +1,11 @@
+// Stand-in for NGUI's UISprite: a widget that shows one sprite of an atlas, by name.
+public class UISprite : UIWidget
+{
+    string mSpriteName = "";
+
+    public string spriteName
+    {
+        get { return mSpriteName; }
+        set { mSpriteName = value ?? ""; }
+    }
+}
