@@ -43,7 +43,12 @@ public class UIToggle : MonoBehaviour
         }
         if (state) TurnOffOthers();
         mValue = state;
+        Notify();
+    }
 
+    /// <summary>Runs onChange with current set to this toggle.</summary>
+    void Notify()
+    {
         UIToggle previous = current;
         current = this;
         try
@@ -72,6 +77,12 @@ public class UIToggle : MonoBehaviour
         if (!list.Exists(t => ReferenceEquals(t, this))) list.Add(this);
         mLive = true;
         if (mValue) TurnOffOthers();
+    }
+
+    /// <summary>A toggle that starts checked tells its onChange when it starts, as the plug-in does.</summary>
+    void Start()
+    {
+        if (mValue) Notify();
     }
 
     void OnDestroy()
