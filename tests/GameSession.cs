@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using Xunit;
 
@@ -51,6 +52,26 @@ namespace Tests
                 }
             }
             return null;
+        }
+
+        /// <summary>The saved profile, once the game's background saves are done.</summary>
+        public PlayerData Profile()
+        {
+            m_Remote.Flush();
+            using (FileStream file = File.OpenRead(Path.Combine(DataPath, "PlayerData.data")))
+            {
+                return (PlayerData)new BinaryFormatter().Deserialize(file);
+            }
+        }
+
+        /// <summary>Writes a profile for the next start to read.</summary>
+        public static void SaveProfile(string dataPath, PlayerData data)
+        {
+            Directory.CreateDirectory(dataPath);
+            using (FileStream file = File.Create(Path.Combine(dataPath, "PlayerData.data")))
+            {
+                new BinaryFormatter().Serialize(file, data);
+            }
         }
 
         /// <summary>Waits for the game's background saves, then for a fresh start to read them.</summary>
