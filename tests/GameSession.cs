@@ -41,17 +41,18 @@ namespace Tests
             return m_Remote.Eval(func);
         }
 
-        /// <summary>The value shown for a path by the start's show command, or null.</summary>
+        /// <summary>The last value shown for a path by the start's show command (a toggle's after its sprite), or null.</summary>
         public string Shown(string path)
         {
+            string value = null;
             foreach (string line in Do("show").Split('\n'))
             {
                 if (line.StartsWith(path + ": "))
                 {
-                    return line.Substring(path.Length + 2).TrimEnd('\r');
+                    value = line.Substring(path.Length + 2).TrimEnd('\r');
                 }
             }
-            return null;
+            return value;
         }
 
         /// <summary>The saved profile, once the game's background saves are done.</summary>

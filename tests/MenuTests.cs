@@ -67,5 +67,164 @@ namespace Tests
                 Assert.Equal(287m, profile.Coin);
             }
         }
+
+        static string SettingScale()
+        {
+            return UnityEngine.GameObject.Find("UI Root").transform.Find("Setting/Container").localScale.y.ToString();
+        }
+
+        static string QuitRequested()
+        {
+            return UnityEngine.EngineHost.QuitRequested.ToString();
+        }
+
+        static string ShopPreview()
+        {
+            return UnityEngine.GameObject.Find("Shop3DItem(Clone)").transform.Find("ItemPos").GetChild(0).name;
+        }
+
+        /// <summary>The shop items shown locked.</summary>
+        static int LockedCount(GameSession game)
+        {
+            int count = 0;
+            for (int i = 0; i < 15; ++i)
+            {
+                count += game.Shown(Item + "[" + i + "]/Lock") != null ? 1 : 0;
+            }
+            return count;
+        }
+
+        [Fact]
+        public void SettingsPanelOpensClosesAndSavesTheToggles()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Do("wait 3", "click UI Root/Setting", "wait 0.3");
+                Assert.Equal("1", game.Eval(SettingScale));
+                game.Do("click UI Root/Setting/Container/Voice");
+                Assert.Equal("on", game.Shown("UI Root/Setting/Container/Voice"));
+                game.Do("click UI Root/Setting", "wait 0.3");
+                Assert.Equal("0", game.Eval(SettingScale));
+                PlayerData profile = game.Profile();
+                Assert.False(profile.VoiceOpen);
+                Assert.True(profile.ShakeOpen);
+
+                game.Do("click UI Root/Setting/Container/Shake", "click UI Root/Setting/Container/Voice");
+                profile = game.Profile();
+                Assert.True(profile.VoiceOpen);
+                Assert.False(profile.ShakeOpen);
+            }
+        }
+
+        [Fact]
+        public void EscapeShowsTheExitBoardWhoseOkQuits()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Do("wait 3", "key Escape");
+                Assert.NotNull(game.Shown("UI Root/MsgExitBoard/Label"));
+                game.Do("click UI Root/MsgExitBoard/BtnCancel");
+                Assert.Null(game.Shown("UI Root/MsgExitBoard/Label"));
+                Assert.Equal("False", game.Eval(QuitRequested));
+                game.Do("key Escape", "click UI Root/MsgExitBoard/BtnOK");
+                Assert.Equal("True", game.Eval(QuitRequested));
+            }
+        }
+
+        static string AwayOneHour()
+        {
+            string dataPath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            PlayerData data = new PlayerData { ID = 1, Coin = 1000, OfflineData = DateTime.Now.AddHours(-1) };
+            data.OwnWeaponDict.Add(1, -1);
+            GameSession.SaveProfile(dataPath, data);
+            return dataPath;
+        }
+
+        [Fact]
+        public void OfflineEarningsAreOfferedAfterTenMinutesAway()
+        {
+            using (GameSession game = new GameSession(AwayOneHour()))
+            {
+                game.Do("wait 3");
+                Assert.Equal("$ 121", game.Shown("UI Root/MsgOffline/Bottom/Coin"));
+                Assert.Equal("$ 242", game.Shown("UI Root/MsgOffline/Bottom/BtnVedio/Coin"));
+                game.Do("click UI Root/MsgOffline/Bottom/BtnOK");
+                Assert.Null(game.Shown("UI Root/MsgOffline/Bottom/Coin"));
+                Assert.Equal("1.12k", game.Shown("UI Root/CoinBottom/CoinText"));
+            }
+            using (GameSession game = new GameSession(AwayOneHour()))
+            {
+                game.Do("wait 3", "click UI Root/MsgOffline/Bottom/BtnVedio");
+                Assert.Null(game.Shown("UI Root/MsgOffline/Bottom/Coin"));
+                Assert.Equal("1.24k", game.Shown("UI Root/CoinBottom/CoinText"));
+            }
+            using (GameSession game = new GameSession())
+            {
+                game.Do("wait 3");
+                Assert.Null(game.Shown("UI Root/MsgOffline/Bottom/Coin"));
+            }
+        }
+
+        [Fact]
+        public void ShopListsBuysAndUsesWeapons()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Do("wait 3", "click UI Root/Bottom/ChangeWeapon");
+                Assert.Equal("[b]1.00k", game.Shown(Shop + "CoinBottom/Cost"));
+                Assert.Equal("[b]Dart", game.Shown(Shop + "IntroContent/Name"));
+                Assert.Null(game.Shown(Item + "[0]/Lock"));
+                Assert.Equal(9, LockedCount(game));
+                Assert.Equal("WeaponDefault", game.Shown(Item + "[10]/Icon"));
+
+                game.Do("click " + Item + "[1]");
+                Assert.Equal("[b]Axe", game.Shown(Shop + "IntroContent/Name"));
+                Assert.Equal("Bullets: 3", game.Shown(Shop + "IntroContent/Desc1"));
+                Assert.Equal("Speed: 20", game.Shown(Shop + "IntroContent/Desc2"));
+                Assert.NotNull(game.Shown(Shop + "IntroContent/LockDesc"));
+                Assert.Equal("futou(Clone)", game.Eval(ShopPreview));
+                Assert.Equal("[b]500", game.Shown(Shop + "BtnLayer/BuyBtn/cost"));
+
+                game.Do("click " + Shop + "BtnLayer/BuyBtn");
+                Assert.Equal("[b]500", game.Shown(Shop + "CoinBottom/Cost"));
+                Assert.Equal(8, LockedCount(game));
+                int bought = 1;
+                while (game.Shown(Item + "[" + bought + "]/Lock") != null)
+                {
+                    bought++;
+                }
+                game.Do("click " + Item + "[" + bought + "]");
+                Assert.Equal("Use", game.Shown(Shop + "BtnLayer/BuyBtn/Use"));
+                game.Do("click " + Shop + "BtnLayer/BuyBtn");
+                Assert.Null(game.Shown(Shop + "IntroContent/Name"));
+                Assert.Equal(((ObjType)(bought + 1)).ToString() + "(Clone)", game.Eval(Preview));
+                Assert.Equal("500", game.Shown("UI Root/CoinBottom/CoinText"));
+
+                game.Do("click UI Root/Bottom/ChangeWeapon", "click " + Shop + "BtnLayer/Video");
+                Assert.Equal("[b]800", game.Shown(Shop + "CoinBottom/Cost"));
+                game.Do("click " + Shop + "BackBtn");
+                Assert.Null(game.Shown(Shop + "CoinBottom/Cost"));
+                Assert.Equal("800", game.Shown("UI Root/CoinBottom/CoinText"));
+            }
+        }
+
+        [Fact]
+        public void ProfileIsSavedAndReadOnTheNextStart()
+        {
+            GameSession game = new GameSession();
+            game.Do("wait 3", "click " + Bottom + "UpLevelBtn", "click UI Root/Setting/Container/Shake");
+            game.Do("click UI Root/Bottom/ChangeWeapon", "click " + Item + "[1]", "click " + Shop + "BtnLayer/BuyBtn", "click " + Shop + "BackBtn");
+            using (game = game.Restart())
+            {
+                game.Do("wait 3");
+                Assert.Equal("400", game.Shown("UI Root/CoinBottom/CoinText"));
+                Assert.Equal("Power Lv.2", game.Shown(Bottom + "PropText"));
+                Assert.Equal("on", game.Shown("UI Root/Setting/Container/Shake"));
+                Assert.Equal("off", game.Shown("UI Root/Setting/Container/Voice"));
+                game.Do("click UI Root/Bottom/ChangeWeapon");
+                Assert.Equal(8, LockedCount(game));
+                Assert.Equal(2, game.Profile().OwnWeaponDict.Count);
+            }
+        }
     }
 }
