@@ -54,19 +54,6 @@ public class EventDelegate
         }
     }
 
-    /// <summary>Adds a callback to the list unless it is there already; returns its delegate.</summary>
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
-    {
-        if (list == null) return null;
-        foreach (EventDelegate del in list)
-        {
-            if (del != null && Equals(del.mCallback, callback)) return del;
-        }
-        EventDelegate created = new EventDelegate(callback);
-        list.Add(created);
-        return created;
-    }
-
     /// <summary>Adds a delegate to the list unless the same callback is there already.</summary>
     public static void Add(List<EventDelegate> list, EventDelegate ev)
     {

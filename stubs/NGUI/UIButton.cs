@@ -4,9 +4,6 @@ using UnityEngine;
 
 public class UIButton : MonoBehaviour
 {
-    /// <summary>The button whose onClick list is running, else null.</summary>
-    public static UIButton current;
-
     public List<EventDelegate> onClick = new List<EventDelegate>();
 
     string mNormalSprite;
@@ -15,7 +12,6 @@ public class UIButton : MonoBehaviour
     public bool isEnabled
     {
         get { return enabled; }
-        set { enabled = value; }
     }
 
     /// <summary>The sprite shown in the normal state; setting it shows it on the UISprite of this object.</summary>
@@ -38,19 +34,10 @@ public class UIButton : MonoBehaviour
         else sprite.spriteName = mNormalSprite;
     }
 
-    /// <summary>The click message: runs onClick, with current set, while the button is enabled and shown.</summary>
+    /// <summary>The click message: runs onClick while the button is enabled and shown.</summary>
     void OnClick()
     {
         if (!isEnabled || !gameObject.activeInHierarchy) return;
-        UIButton previous = current;
-        current = this;
-        try
-        {
-            EventDelegate.Execute(onClick);
-        }
-        finally
-        {
-            current = previous;
-        }
+        EventDelegate.Execute(onClick);
     }
 }

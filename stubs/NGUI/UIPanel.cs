@@ -1,10 +1,9 @@
-// Stand-in for NGUI's UIPanel: a UI area with an optional clip region and an overall alpha.
+// Stand-in for NGUI's UIPanel: a UI area with an optional clip region.
 using UnityEngine;
 
 public class UIPanel : MonoBehaviour
 {
     Vector4 mClipRegion = Vector4.zero;
-    float mAlpha = 1f;
 
     /// <summary>Clip region: centre (x, y) and size (z = width, w = height); a zero size means no clipping.</summary>
     public Vector4 baseClipRegion
@@ -23,11 +22,5 @@ public class UIPanel : MonoBehaviour
     public float height
     {
         get { return mClipRegion.w > 0f ? mClipRegion.w : NGUITools.screenSize.y; }
-    }
-
-    public float alpha
-    {
-        get { return mAlpha; }
-        set { mAlpha = Mathf.Clamp01(value); }
     }
 }

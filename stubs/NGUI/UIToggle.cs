@@ -13,9 +13,6 @@ public class UIToggle : MonoBehaviour
     /// <summary>Radio group: turning one toggle of a non-zero group on turns the others off.</summary>
     public int group = 0;
 
-    /// <summary>Whether a click may turn off the checked toggle of a group.</summary>
-    public bool optionCanBeNone = false;
-
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     bool mValue;
@@ -91,11 +88,11 @@ public class UIToggle : MonoBehaviour
         list.RemoveAll(t => ReferenceEquals(t, this));
     }
 
-    /// <summary>The click message: flips the state while enabled; a checked option of a group stays checked unless optionCanBeNone.</summary>
+    /// <summary>The click message: flips the state while enabled; a checked option of a group stays checked.</summary>
     void OnClick()
     {
         if (!enabled || !gameObject.activeInHierarchy) return;
-        if (mValue && group != 0 && !optionCanBeNone) return;
+        if (mValue && group != 0) return;
         value = !mValue;
     }
 }

@@ -4,29 +4,14 @@ using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    /// <summary>The tween whose onFinished list is running, else null.</summary>
-    public static UITweener current;
-
     /// <summary>Seconds from one end to the other.</summary>
     public float duration = 1f;
-
-    /// <summary>Seconds to wait after being started before moving.</summary>
-    public float delay = 0f;
 
     /// <summary>Run when the tween reaches the end of its direction.</summary>
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     float mFactor = 0f;
     float mDirection = 1f;
-    [System.NonSerialized] float mDelayLeft = 0f;
-    [System.NonSerialized] bool mStarted = false;
-
-    /// <summary>Where the tween stands, 0 (from) to 1 (to).</summary>
-    public float tweenFactor
-    {
-        get { return mFactor; }
-        set { mFactor = Mathf.Clamp01(value); }
-    }
 
     public void AddOnFinished(EventDelegate del)
     {
@@ -47,19 +32,13 @@ public abstract class UITweener : MonoBehaviour
     public void Play(bool forward)
     {
         mDirection = forward ? 1f : -1f;
-        if (!enabled)
-        {
-            mStarted = false;
-            enabled = true;
-        }
-        if (!mStarted) Begin();
-        if (mDelayLeft <= 0f) Sample(mFactor);
+        enabled = true;
+        Sample(mFactor);
     }
 
     /// <summary>Goes back to the start of the current direction and shows it.</summary>
     public void ResetToBeginning()
     {
-        mStarted = false;
         mFactor = mDirection < 0f ? 1f : 0f;
         Sample(mFactor);
     }
@@ -67,15 +46,7 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>Advances toward the end of the direction; at the end, disables itself and runs onFinished.</summary>
     public void Update()
     {
-        if (!mStarted) Begin();
         float delta = Time.deltaTime;
-        if (mDelayLeft > 0f)
-        {
-            mDelayLeft -= delta;
-            if (mDelayLeft > 0f) return;
-            delta = -mDelayLeft;
-            mDelayLeft = 0f;
-        }
 
         // A step that lands within float rounding of an end counts as reaching it.
         float next = duration > 0f ? mFactor + mDirection * delta / duration : mDirection;
@@ -86,23 +57,7 @@ public abstract class UITweener : MonoBehaviour
         if (!finished) return;
 
         enabled = false;
-        UITweener previous = current;
-        current = this;
-        try
-        {
-            EventDelegate.Execute(onFinished);
-        }
-        finally
-        {
-            current = previous;
-        }
-    }
-
-    /// <summary>Starts the wait of 'delay' seconds before the tween moves.</summary>
-    void Begin()
-    {
-        mStarted = true;
-        mDelayLeft = delay;
+        EventDelegate.Execute(onFinished);
     }
 
     /// <summary>Shows the value at a factor (0 = from, 1 = to).</summary>

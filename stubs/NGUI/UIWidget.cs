@@ -26,10 +26,4 @@ public class UIWidget : MonoBehaviour
         get { return mColor; }
         set { mColor = value; }
     }
-
-    public float alpha
-    {
-        get { return mColor.a; }
-        set { Color c = mColor; c.a = Mathf.Clamp01(value); mColor = c; }
-    }
 }

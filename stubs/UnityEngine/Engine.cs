@@ -11,8 +11,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's handle on the engine. One frame runs, in order: Start for behaviours not yet started,
-    /// FixedUpdate, trigger detection, Update, coroutines, end-of-frame coroutines, pending destruction,
-    /// then a pending scene load. Time advances 0.02 s a frame.
+    /// FixedUpdate, trigger detection, Update, coroutines, end-of-frame coroutines, then a pending scene
+    /// load. Time advances 0.02 s a frame.
     /// </summary>
     public static class EngineHost
     {
@@ -20,7 +20,6 @@ namespace UnityEngine
 
         static readonly List<GameObject> s_Roots = new List<GameObject>();
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
-        static readonly List<KeyValuePair<Object, float>> s_Destroys = new List<KeyValuePair<Object, float>>();
         static readonly List<PendingLoad> s_Loads = new List<PendingLoad>();
         static readonly Dictionary<string, MethodInfo> s_Methods = new Dictionary<string, MethodInfo>();
         static HashSet<KeyCode> s_HeldNext = new HashSet<KeyCode>(), s_Held = new HashSet<KeyCode>();
@@ -56,7 +55,6 @@ namespace UnityEngine
                 if (mb.m_Started && Runnable(mb)) Call(mb, "Update");
             RunCoroutines(false);
             RunCoroutines(true);
-            ProcessDestroys();
             ProcessLoads();
             s_Held.Clear();
         }
@@ -120,20 +118,15 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>Exceptions caught from messages and coroutines so far.</summary>
-        public static int ExceptionCount { get; private set; }
-
         // ================= internals =================
 
         internal static string BaseDirectory { get { return AppDomain.CurrentDomain.BaseDirectory; } }
-        internal static int FrameCount { get { return s_Frame; } }
         internal static float TimeNow { get { return (float)(s_Frame * (double)Step); } }
         internal static bool KeyHeld(KeyCode key) { return s_Held.Contains(key); }
 
         internal static void Report(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
-            ExceptionCount++;
             Console.Out.WriteLine("Exception: " + e);
         }
 
@@ -237,8 +230,7 @@ namespace UnityEngine
                 : new[] { ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null };
             try
             {
-                object r = m.Invoke(mb, a);
-                if (r is IEnumerator && mb.m_GameObject != null && mb.m_GameObject.activeInHierarchy) StartCoroutine(mb, (IEnumerator)r, null);
+                m.Invoke(mb, a);
             }
             catch (Exception e) { Report(e); }
             return true;
@@ -260,7 +252,7 @@ namespace UnityEngine
 
         // ---------- coroutines ----------
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) { Debug.LogError("StartCoroutine: the routine is null"); return null; }
             if (owner.m_GameObject == null || !owner.m_GameObject.activeInHierarchy || owner.m_Destroyed)
@@ -268,7 +260,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { m_Owner = owner, m_MethodName = methodName, m_Root = routine };
+            var co = new Coroutine { m_Owner = owner };
             co.m_Stack.Push(routine);
             s_Coroutines.Add(co);
             Advance(co);
@@ -332,17 +324,6 @@ namespace UnityEngine
         }
 
         // ---------- destruction ----------
-
-        internal static void QueueDestroy(Object obj, float delay)
-        {
-            if (obj != null) s_Destroys.Add(new KeyValuePair<Object, float>(obj, TimeNow + delay));
-        }
-
-        static void ProcessDestroys()
-        {
-            foreach (var d in s_Destroys.ToArray())
-                if (d.Value <= TimeNow + 1e-4f) { s_Destroys.Remove(d); DestroyNow(d.Key); }
-        }
 
         internal static void DestroyNow(Object obj)
         {
@@ -411,7 +392,7 @@ namespace UnityEngine
         {
             foreach (PendingLoad p in s_Loads.ToArray())
             {
-                if (p.Frame > s_Frame || !p.Op.allowSceneActivation) continue;
+                if (p.Frame > s_Frame) continue;
                 s_Loads.Remove(p);
                 LoadNow(p.Name, p.Index);
                 p.Op.Finish();
@@ -432,7 +413,7 @@ namespace UnityEngine
             if (nodes != null) foreach (LayoutNode n in nodes) built.Add(Layout.Build(n, null));
             foreach (GameObject go in built) Layout.MakeLive(go);
             foreach (GameObject go in built) RefreshActive(go);
-            SceneManager.s_Active = new Scene(name, index);
+            SceneManager.s_Active = new Scene(name);
             foreach (MonoBehaviour mb in LiveBehaviours())
                 if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy) Call(mb, "OnLevelWasLoaded", index);
         }
@@ -442,11 +423,7 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return EngineHost.Step; } }
         public static float fixedDeltaTime { get { return EngineHost.Step; } }
-        public static float unscaledDeltaTime { get { return EngineHost.Step; } }
         public static float time { get { return EngineHost.TimeNow; } }
-        public static float unscaledTime { get { return EngineHost.TimeNow; } }
-        public static float realtimeSinceStartup { get { return EngineHost.TimeNow; } }
-        public static int frameCount { get { return EngineHost.FrameCount; } }
     }
 
     public class YieldInstruction { }
@@ -459,20 +436,9 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    /// <summary>Waits while keepWaiting is true (checked once a frame).</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_Owner;
-        internal string m_MethodName;
-        internal IEnumerator m_Root;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_WaitFrame;
@@ -483,17 +449,12 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        bool m_Allow = true;
         public bool isDone { get; private set; }
         public float progress { get; internal set; }
-        public int priority { get; set; }
-        public bool allowSceneActivation { get { return m_Allow; } set { m_Allow = value; } }
-        public event Action<AsyncOperation> completed;
         internal void Finish()
         {
             progress = 1f;
             isDone = true;
-            if (completed != null) completed(this);
         }
     }
 }
@@ -503,33 +464,20 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         readonly string m_Name;
-        readonly int m_Index;
-        internal Scene(string name, int index) { m_Name = name; m_Index = index; }
+        internal Scene(string name) { m_Name = name; }
         public string name { get { return m_Name; } }
-        public int buildIndex { get { return m_Name != null ? m_Index : -1; } }
-        public bool isLoaded { get { return m_Name != null; } }
-        public bool IsValid() { return m_Name != null; }
     }
 
     public static class SceneManager
     {
         internal static Scene s_Active;
 
-        public static int sceneCountInBuildSettings { get { return EngineHost.BuildList().Length; } }
         public static Scene GetActiveScene() { return s_Active; }
 
         /// <summary>Loads at the end of the current frame.</summary>
         public static void LoadScene(string sceneName) { EngineHost.RequestLoad(sceneName, false); }
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex)); }
 
         /// <summary>Loads at the end of the next frame; progress is 0.9 until then, 1 with isDone after.</summary>
         public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineHost.RequestLoad(sceneName, true); }
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex)); }
-
-        static string NameOf(int index)
-        {
-            string[] b = EngineHost.BuildList();
-            return index >= 0 && index < b.Length ? b[index] : "#" + index;
-        }
     }
 }

@@ -266,7 +266,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Copies what the engine would serialize: public or [SerializeField] fields (all data fields of engine components).</summary>
+        /// <summary>Copies what the engine would serialize: public fields (all data fields of engine components).</summary>
         static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
         {
             if (from is Behaviour) ((Behaviour)to).m_Enabled = ((Behaviour)from).m_Enabled;
@@ -276,7 +276,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
-                    if (!engine && !f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
+                    if (!engine && !f.IsPublic) continue;
                     object v = f.GetValue(from);
                     if (v is Object) { Object o; if (map.TryGetValue((Object)v, out o)) v = o; }
                     else if (v is Array && !engine)
@@ -301,10 +301,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         readonly string m_Text;
-        public TextAsset() : this("") { }
         public TextAsset(string text) { m_Text = text ?? ""; }
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 
@@ -315,7 +313,6 @@ namespace UnityEngine
         static readonly string[] s_TextExt = { ".txt", ".bytes", ".json", ".csv", ".xml" };
 
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         /// <summary>
         /// GameObject: the layout path.prefab as an inert template (built once); TextAsset: path.txt;

@@ -16,7 +16,6 @@ namespace UnityEngine
         string m_Name = "";
 
         public virtual string name { get { return m_Name; } set { m_Name = value; } }
-        public int GetInstanceID() { return m_Id; }
 
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
         public static bool operator ==(Object a, Object b)
@@ -25,61 +24,17 @@ namespace UnityEngine
             return an || bn ? an && bn : ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return !IsNull(o); }
         public override bool Equals(object o) { return o is Object ? this == (Object)o : o == null && IsNull(this); }
         public override int GetHashCode() { return m_Id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-        public static Object Instantiate(Object original) { return Cloner.Clone(original); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original); }
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            Object o = Cloner.Clone(original);
-            GameObject go = o is GameObject ? (GameObject)o : o is Component ? ((Component)o).gameObject : null;
-            if (go != null && parent != null) go.transform.SetParent(parent, false);
-            return o;
-        }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Cloner.Clone(original);
-            GameObject go = o is GameObject ? (GameObject)o : o is Component ? ((Component)o).gameObject : null;
-            if (go != null) { go.transform.position = position; go.transform.rotation = rotation; }
-            return o;
-        }
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)Instantiate((Object)original, position, rotation);
-        }
-
-        /// <summary>Destroyed at the end of the current frame (or after t seconds of game time).</summary>
-        public static void Destroy(Object obj, float t = 0f) { EngineHost.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { EngineHost.DestroyNow(obj); }
 
         /// <summary>Keeps the root of the object's hierarchy through scene loads.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
             if (go != null) go.transform.root.gameObject.m_Kept = true;
-        }
-
-        /// <summary>Components of the type on active live objects.</summary>
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            var list = new List<T>();
-            foreach (GameObject root in EngineHost.RootsSnapshot())
-                foreach (Transform t in root.transform.SelfAndDescendants())
-                    if (t.gameObject.activeInHierarchy)
-                    {
-                        if (t.gameObject is T) list.Add((T)(Object)t.gameObject);
-                        foreach (Component c in t.gameObject.m_Components) if (c is T) list.Add((T)(Object)c);
-                    }
-            return list.ToArray();
-        }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            T[] all = FindObjectsOfType<T>();
-            return all.Length > 0 ? all[0] : null;
         }
     }
 
@@ -101,10 +56,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool inert)
         {
             this.name = name;
@@ -133,9 +84,6 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform)) return m_Transform;
-            foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (req != null && GetComponent(req) == null) AddComponent(req);
             Component c;
             try { c = (Component)Activator.CreateInstance(type, true); }
             catch (TargetInvocationException e) { EngineHost.Report(e.InnerException ?? e); return null; }
@@ -147,9 +95,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { foreach (Component c in m_Components) if (c is T) return (T)(object)c; return default(T); }
         public Component GetComponent(Type type) { foreach (Component c in m_Components) if (type.IsInstanceOfType(c)) return c; return null; }
-        public Component GetComponent(string type) { foreach (Component c in m_Components) if (c.GetType().Name == type) return c; return null; }
-        public T[] GetComponents<T>() { var l = new List<T>(); foreach (Component c in m_Components) if (c is T) l.Add((T)(object)c); return l.ToArray(); }
-        public Component[] GetComponents(Type type) { return m_Components.FindAll(type.IsInstanceOfType).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -169,11 +114,6 @@ namespace UnityEngine
             foreach (Component c in t.gameObject.m_Components) if (c is T) list.Add((T)(object)c);
             foreach (Transform child in t.m_Children.ToArray())
                 if (includeInactive || child.gameObject.m_ActiveSelf) Collect(child, includeInactive, list);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; t != null; t = t.m_Parent) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
-            return default(T);
         }
 
         /// <summary>The first active live object with this name ("a/b" for a path from a root).</summary>
@@ -196,31 +136,18 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool got = EngineHost.SendTo(this, methodName, value);
             if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
         public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
         {
             bool got = false;
             for (Transform t = m_Transform; t != null; t = t.m_Parent) got |= EngineHost.SendTo(t.gameObject, methodName, value);
             if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object value) { BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool got = false;
-            foreach (Transform t in m_Transform.SelfAndDescendants()) got |= EngineHost.SendTo(t.gameObject, methodName, value);
-            if (!got && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
     }
 
@@ -237,24 +164,10 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(); }
 
-        public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName) { m_GameObject.SendMessageUpwards(methodName); }
-        public void SendMessageUpwards(string methodName, object value) { m_GameObject.SendMessageUpwards(methodName, value); }
         public void SendMessageUpwards(string methodName, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object value) { m_GameObject.BroadcastMessage(methodName, value); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
     }
 
     public class Behaviour : Component
@@ -277,7 +190,6 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return m_Enabled && m_GameObject != null && m_GameObject.activeInHierarchy; } }
     }
 
     /// <summary>A plain `new` is allowed: such an instance has no game object and gets no messages.</summary>
@@ -285,28 +197,8 @@ namespace UnityEngine
     {
         internal bool m_Awoken, m_Started, m_EnableSent;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = EngineHost.FindMethod(GetType(), methodName, value != null ? 1 : 0);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            object[] args = m.GetParameters().Length == 1 ? new[] { value } : new object[0];
-            IEnumerator e;
-            try { e = (IEnumerator)m.Invoke(this, args); }
-            catch (TargetInvocationException ex) { EngineHost.Report(ex.InnerException ?? ex); return null; }
-            return EngineHost.StartCoroutine(this, e, methodName);
-        }
-        /// <summary>Stops the coroutines of this behaviour started by that name with StartCoroutine(string).</summary>
-        public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, co => co.m_MethodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, co => co.m_Root == routine); }
-        public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, co => co == routine); }
-        public void StopAllCoroutines() { EngineHost.StopCoroutines(this, co => true); }
-
-        public static void print(object message) { Debug.Log(message); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
+        /// <summary>Stops the coroutines of this behaviour started by that name: none, as coroutines start from an IEnumerator only.</summary>
+        public void StopCoroutine(string methodName) { }
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 {
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
 
         /// <summary>World centre and radius of the collider's sphere; false for shapes without one.</summary>
@@ -38,8 +37,6 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
-        public float distance;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -53,13 +50,7 @@ namespace UnityEngine
             s_Names[4] = "Water"; s_Names[5] = "UI"; s_Names[8] = "LivingObj";
         }
 
-        int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int mask) { return new LayerMask { m_Mask = mask }; }
-
         public static int NameToLayer(string layerName) { return Array.IndexOf(s_Names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_Names[layer] ?? "" : ""; }
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -71,11 +62,10 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
 
         static HashSet<long> s_Overlaps = new HashSet<long>();
 
-        static bool Live(Collider c) { return !c.m_Destroyed && c.enabled && c.gameObject != null && c.gameObject.activeInHierarchy; }
+        static bool Live(Collider c) { return !c.m_Destroyed && c.gameObject != null && c.gameObject.activeInHierarchy; }
 
         static List<Collider> LiveColliders()
         {
@@ -84,7 +74,7 @@ namespace UnityEngine
                 foreach (Transform t in root.transform.SelfAndDescendants())
                     if (t.gameObject.activeInHierarchy)
                         foreach (Component c in t.gameObject.m_Components)
-                            if (c is Collider && ((Collider)c).enabled) list.Add((Collider)c);
+                            if (c is Collider) list.Add((Collider)c);
             return list;
         }
 
@@ -147,15 +137,14 @@ namespace UnityEngine
                 float b = Vector3.Dot(m, dir), cc = Vector3.Dot(m, m) - R * R;
                 if (cc <= 0f)
                 {
-                    hits.Add(new RaycastHit { collider = col, distance = 0f, point = col.ClosestPoint(origin), normal = -dir });
+                    hits.Add(new RaycastHit { collider = col });
                     continue;
                 }
                 float disc = b * b - cc;
                 if (b > 0f || disc < 0f) continue;
                 float dist = -b - Mathf.Sqrt(disc);
                 if (dist > maxDistance) continue;
-                Vector3 n = (origin + dir * dist - c).normalized;
-                hits.Add(new RaycastHit { collider = col, distance = dist, point = c + n * r, normal = n });
+                hits.Add(new RaycastHit { collider = col });
             }
             return hits.ToArray();
         }

@@ -18,7 +18,6 @@ namespace UnityEngine
 
         // ---- hierarchy ----
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-        public void SetParent(Transform p) { SetParent(p, true); }
         /// <summary>With worldPositionStays the world position, rotation and (as far as it can) scale are kept.</summary>
         public void SetParent(Transform p, bool worldPositionStays)
         {
@@ -44,16 +43,6 @@ namespace UnityEngine
         public Transform GetChild(int index) { return m_Children[index]; }
         public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true; return false; }
-        public int GetSiblingIndex() { return m_Parent != null ? m_Parent.m_Children.IndexOf(this) : 0; }
-        public void SetSiblingIndex(int index)
-        {
-            if (m_Parent == null) return;
-            List<Transform> l = m_Parent.m_Children;
-            l.Remove(this);
-            l.Insert(Mathf.Clamp(index, 0, l.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         /// <summary>A slash path of child names, inactive children included; the first match by name at each step.</summary>
         public Transform Find(string path)
@@ -97,8 +86,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
         public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -113,7 +100,6 @@ namespace UnityEngine
             return new Vector3(s.x != 0 ? d.x / s.x : 0, s.y != 0 ? d.y / s.y : 0, s.z != 0 ? d.z / s.z : 0);
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         // ---- moves ----
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
@@ -128,7 +114,6 @@ namespace UnityEngine
         {
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
         }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
         public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
 
         static Quaternion Normalized(Quaternion q)
