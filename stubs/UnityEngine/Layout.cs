@@ -211,90 +211,18 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Instantiate: a template is rebuilt from its layout; a live object is copied.</summary>
+    /// <summary>Instantiate: a template is rebuilt from its layout.</summary>
     internal static class Cloner
     {
         internal static Object Clone(Object original)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject src = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
-            if (src == null)
-            {
-                if (original is Material) return new Material((Material)original);
-                if (original is TextAsset) return new TextAsset(((TextAsset)original).text) { name = original.name + "(Clone)" };
-                throw new NotSupportedException("Instantiate of " + original.GetType().Name);
-            }
-            GameObject copy;
-            if (src.m_Inert && src.m_Layout != null) copy = Layout.Build(src.m_Layout, null);
-            else
-            {
-                var map = new Dictionary<Object, Object>();
-                copy = CopyTree(src, null, map);
-                copy.transform.localPosition = src.transform.position;
-                copy.transform.localRotation = src.transform.rotation;
-                foreach (var kv in map)
-                    if (kv.Key is Component && !(kv.Key is Transform)) CopyFields((Component)kv.Key, (Component)kv.Value, map);
-            }
+            GameObject src = original as GameObject;
+            if (src == null || src.m_Layout == null) throw new NotSupportedException("Instantiate of an object that is not a loaded prefab");
+            GameObject copy = Layout.Build(src.m_Layout, null);
             copy.name = src.name + "(Clone)";
             Layout.MakeLive(copy);
             EngineHost.RefreshActive(copy);
-            if (!(original is Component)) return copy;
-            int index = src.m_Components.IndexOf((Component)original);
-            if (index >= 0 && index < copy.m_Components.Count && copy.m_Components[index].GetType() == original.GetType()) return copy.m_Components[index];
-            return copy.GetComponent(original.GetType());
-        }
-
-        static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
-        {
-            var go = new GameObject(src.name, true) { layer = src.layer };
-            go.m_ActiveSelf = src.m_ActiveSelf;
-            map[src] = go;
-            map[src.transform] = go.transform;
-            if (parent != null) go.transform.SetParent(parent, false);
-            go.transform.localPosition = src.transform.localPosition;
-            go.transform.localRotation = src.transform.localRotation;
-            go.transform.localScale = src.transform.localScale;
-            foreach (Component c in src.m_Components)
-            {
-                if (c is Transform) continue;
-                var nc = (Component)Activator.CreateInstance(c.GetType(), true);
-                nc.m_GameObject = go;
-                go.m_Components.Add(nc);
-                map[c] = nc;
-            }
-            foreach (Transform child in src.transform.m_Children) CopyTree(child.gameObject, go.transform, map);
-            return go;
-        }
-
-        /// <summary>Copies what the engine would serialize: public fields (all data fields of engine components).</summary>
-        static void CopyFields(Component from, Component to, Dictionary<Object, Object> map)
-        {
-            if (from is Behaviour) ((Behaviour)to).m_Enabled = ((Behaviour)from).m_Enabled;
-            for (Type t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
-            {
-                bool engine = t.Assembly == typeof(Object).Assembly;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsInitOnly || f.IsNotSerialized) continue;
-                    if (!engine && !f.IsPublic) continue;
-                    object v = f.GetValue(from);
-                    if (v is Object) { Object o; if (map.TryGetValue((Object)v, out o)) v = o; }
-                    else if (v is Array && !engine)
-                    {
-                        var a = (Array)((Array)v).Clone();
-                        for (int i = 0; i < a.Length; i++) { Object o; if (a.GetValue(i) is Object && map.TryGetValue((Object)a.GetValue(i), out o)) a.SetValue(o, i); }
-                        v = a;
-                    }
-                    else if (v is IList && !engine && v.GetType().IsGenericType)
-                    {
-                        var l = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (object e in (IList)v) { Object o; l.Add(e is Object && map.TryGetValue((Object)e, out o) ? o : e); }
-                        v = l;
-                    }
-                    else if (v != null && !(v is string) && !f.FieldType.IsValueType) continue;
-                    f.SetValue(to, v);
-                }
-            }
+            return copy;
         }
     }
 
@@ -310,92 +238,33 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> s_Cache = new Dictionary<string, Object>();
-        static readonly string[] s_TextExt = { ".txt", ".bytes", ".json", ".csv", ".xml" };
-
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         /// <summary>
         /// GameObject: the layout path.prefab as an inert template (built once); TextAsset: path.txt;
-        /// AudioClip: any other file path.*; a component type: that component of the prefab.
+        /// AudioClip: any file path.* (a blank placeholder, no sound).
         /// </summary>
-        public static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
-            List<string> files = Candidates(path);
-            if (files.Count == 0) return null;
-            string prefab = files.Find(f => f.EndsWith(".prefab", StringComparison.OrdinalIgnoreCase));
-            string text = files.Find(f => Array.IndexOf(s_TextExt, Path.GetExtension(f).ToLowerInvariant()) >= 0);
-            string other = files.Find(f => f != prefab && f != text);
-            if (prefab != null && (type.IsAssignableFrom(typeof(GameObject)) || typeof(Component).IsAssignableFrom(type)))
-            {
-                var go = (GameObject)Cached(prefab, () =>
-                {
-                    List<LayoutNode> roots = Layout.ParseFile(prefab);
-                    return roots != null && roots.Count > 0 ? Layout.Build(roots[0], null) : null;
-                });
-                return typeof(Component).IsAssignableFrom(type) ? (go != null ? go.GetComponent(type) : null) : (Object)go;
-            }
-            if (text != null && type.IsAssignableFrom(typeof(TextAsset)))
-                return Cached(text, () => new TextAsset(File.ReadAllText(text)) { name = Path.GetFileNameWithoutExtension(text) });
-            if (other != null && type.IsAssignableFrom(typeof(AudioClip)))
-                return Cached(other, () => new AudioClip(Path.GetFileNameWithoutExtension(other), WavLength(other)));
-            return null;
-        }
-
-        static Object Cached(string file, Func<Object> make)
-        {
-            Object o;
-            if (!s_Cache.TryGetValue(file, out o) || o == null) s_Cache[file] = o = make();
-            return o;
-        }
-
-        /// <summary>Files under Resources whose path without extension is the given one (exact case first, then any case).</summary>
-        static List<string> Candidates(string path)
-        {
-            var result = new List<string>();
             string dir = Path.Combine(EngineHost.BaseDirectory, "Resources");
-            string[] segs = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-            if (segs.Length == 0 || !Directory.Exists(dir)) return result;
-            for (int i = 0; i < segs.Length - 1; i++)
+            string full = Path.Combine(dir, path.Replace('/', Path.DirectorySeparatorChar));
+            Object asset;
+            if (s_Cache.TryGetValue(full + ":" + typeof(T).Name, out asset)) return (T)asset;
+            if (typeof(T) == typeof(GameObject) && File.Exists(full + ".prefab"))
             {
-                string next = Path.Combine(dir, segs[i]);
-                if (!Directory.Exists(next))
-                {
-                    next = Array.Find(Directory.GetDirectories(dir), d => string.Equals(Path.GetFileName(d), segs[i], StringComparison.OrdinalIgnoreCase));
-                    if (next == null) return result;
-                }
-                dir = next;
+                List<LayoutNode> roots = Layout.ParseFile(full + ".prefab");
+                asset = roots.Count > 0 ? Layout.Build(roots[0], null) : null;
             }
-            string last = segs[segs.Length - 1];
-            string[] all = Directory.GetFiles(dir);
-            foreach (StringComparison cmp in new[] { StringComparison.Ordinal, StringComparison.OrdinalIgnoreCase })
+            else if (typeof(T) == typeof(TextAsset) && File.Exists(full + ".txt"))
             {
-                foreach (string f in all)
-                    if (!f.EndsWith(".meta") && string.Equals(Path.GetFileNameWithoutExtension(f), last, cmp)) result.Add(f);
-                if (result.Count > 0) break;
+                asset = new TextAsset(File.ReadAllText(full + ".txt")) { name = Path.GetFileName(full) };
             }
-            result.Sort(StringComparer.Ordinal);
-            return result;
-        }
-
-        /// <summary>Seconds of sound in a RIFF/WAVE file; 0 for anything else (a blank placeholder).</summary>
-        static float WavLength(string file)
-        {
-            try
+            else if (typeof(T) == typeof(AudioClip) && Directory.Exists(Path.GetDirectoryName(full))
+                && Directory.GetFiles(Path.GetDirectoryName(full), Path.GetFileName(full) + ".*").Length > 0)
             {
-                byte[] b = File.ReadAllBytes(file);
-                if (b.Length < 12 || System.Text.Encoding.ASCII.GetString(b, 0, 4) != "RIFF") return 0f;
-                int byteRate = 0, pos = 12;
-                while (pos + 8 <= b.Length)
-                {
-                    string id = System.Text.Encoding.ASCII.GetString(b, pos, 4);
-                    int size = BitConverter.ToInt32(b, pos + 4);
-                    if (id == "fmt " && pos + 16 <= b.Length) byteRate = BitConverter.ToInt32(b, pos + 16);
-                    if (id == "data") return byteRate > 0 ? (float)size / byteRate : 0f;
-                    pos += 8 + size + (size & 1);
-                }
+                asset = new AudioClip(Path.GetFileName(full), 0f);
             }
-            catch (Exception) { }
-            return 0f;
+            s_Cache[full + ":" + typeof(T).Name] = asset;
+            return (T)asset;
         }
     }
 }
