@@ -4,7 +4,7 @@ using Tools;
 
 
 /// <summary>
-/// One shared instance, created on first use. PlayerLocalData and Config start null and must be
+/// One shared instance, created on first use. PlayerLocalData starts null and Config empty; both must be
 /// assigned before any other member is called.
 /// </summary>
 public class ServerDataSystem 

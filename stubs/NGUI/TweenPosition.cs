@@ -6,14 +6,8 @@ public class TweenPosition : UITweener
     public Vector3 from = Vector3.zero;
     public Vector3 to = Vector3.zero;
 
-    public Vector3 value
-    {
-        get { return transform.localPosition; }
-        set { transform.localPosition = value; }
-    }
-
     protected override void OnUpdate(float factor)
     {
-        value = from * (1f - factor) + to * factor;
+        transform.localPosition = from * (1f - factor) + to * factor;
     }
 }
