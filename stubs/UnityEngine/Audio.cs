@@ -5,10 +5,9 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        readonly float m_Length;
-        internal AudioClip(string name, float length) { this.name = name; m_Length = length; }
-        /// <summary>Seconds of sound; 0 for a blank placeholder.</summary>
-        public float length { get { return m_Length; } }
+        internal AudioClip(string name) { this.name = name; }
+        /// <summary>Seconds of sound: 0, as every clip here is a blank placeholder.</summary>
+        public float length { get { return 0f; } }
     }
 
     public class AudioListener : Behaviour

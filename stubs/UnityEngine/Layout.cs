@@ -261,7 +261,7 @@ namespace UnityEngine
             else if (typeof(T) == typeof(AudioClip) && Directory.Exists(Path.GetDirectoryName(full))
                 && Directory.GetFiles(Path.GetDirectoryName(full), Path.GetFileName(full) + ".*").Length > 0)
             {
-                asset = new AudioClip(Path.GetFileName(full), 0f);
+                asset = new AudioClip(Path.GetFileName(full));
             }
             s_Cache[full + ":" + typeof(T).Name] = asset;
             return (T)asset;
