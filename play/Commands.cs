@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 
 namespace Play
@@ -64,6 +65,18 @@ namespace Play
                 default:
                     m_Output.WriteLine("unknown command: " + line);
                     break;
+            }
+        }
+
+        /// <summary>
+        /// Lets the game's pending saves finish: each is queued to the thread pool, where it soon
+        /// takes PlayerData's file lock and holds it while it writes.
+        /// </summary>
+        public void Flush()
+        {
+            Thread.Sleep(300);
+            lock (PlayerData.cfg_szFileLock)
+            {
             }
         }
 

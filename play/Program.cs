@@ -4,7 +4,7 @@ namespace Play
 {
     /// <summary>
     /// Boots the game's first scene, then runs the commands typed on standard input, one a line,
-    /// until quit, the end of input or the game's own Application.Quit.
+    /// until quit, the end of input or the game's own Application.Quit, and lets the game's pending saves finish.
     /// </summary>
     public static class Program
     {
@@ -16,6 +16,7 @@ namespace Play
             {
                 commands.Execute(line);
             }
+            commands.Flush();
         }
     }
 }

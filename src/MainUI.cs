@@ -441,7 +441,7 @@ public class MainUI : MonoBehaviour
                 // Going back to the menu rebuilds the UI, which also runs the offline-coin check
                 // and recreates the preview weapon.
                 InitUI();
-                EnableBottom(false);
+                EnableBottom(true);
                 EnableTop(true);
                 EnableMiddle(true);
                 EnableUIWeapon(true);

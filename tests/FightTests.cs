@@ -176,6 +176,10 @@ namespace Tests
                 Assert.Equal("Main", game.Eval(SceneName));
                 Assert.Equal("Level 2", game.Shown("UI Root/Top/Level"));
                 Assert.Null(game.Shown(Notice));
+                Assert.Equal("Power Lv.1", game.Shown("UI Root/Bottom/Bottom/PropText"));
+                game.Do("click UI Root/Bottom/Bottom/UpLevelBtn");
+                Assert.Equal("Power Lv.2", game.Shown("UI Root/Bottom/Bottom/PropText"));
+                Assert.Equal(900m, game.Profile().Coin);
             }
         }
 

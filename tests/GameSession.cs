@@ -118,10 +118,7 @@ namespace Tests
 
             public void Flush()
             {
-                Thread.Sleep(300);
-                lock (PlayerData.cfg_szFileLock)
-                {
-                }
+                m_Commands.Flush();
             }
 
             public override object InitializeLifetimeService()
