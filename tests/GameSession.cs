@@ -74,10 +74,9 @@ namespace Tests
             }
         }
 
-        /// <summary>Waits for the game's background saves, then for a fresh start to read them.</summary>
+        /// <summary>Ends this session, which waits for the game's background saves, then starts afresh on them.</summary>
         public GameSession Restart()
         {
-            m_Remote.Flush();
             Dispose();
             return new GameSession(DataPath);
         }
