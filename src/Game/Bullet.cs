@@ -40,9 +40,7 @@ namespace Game
             base.Init(desc, crid);
             m_Desc = (BulletDesc)desc;
 
-            // Both blast values are computed from m_nDamage as it stands here, before InitParams
-            // sets the weapon damage, so they use the earlier value.
-            InitBlastDamage();
+            // The blast damage follows the weapon damage, so InitParams computes it.
             InitBlastProbility();
 
             m_BulletTrans = transform.Find(cfg_BulletName);
@@ -70,6 +68,7 @@ namespace Game
             )
         {
             m_nDamage = WeaponDamage;
+            InitBlastDamage();
             m_vDir = vDir;
             InitSpeed(Speed);
             m_vStartPos = vStartPos;
@@ -231,7 +230,7 @@ namespace Game
             if (vHitObj != null)
             {
                 Vector3 vPos = other.ClosestPoint(m_BulletTrans.position);
-                CreateMask(vPos, (m_BulletTrans.position - vPos).normalized,null);
+                CreateMask(vPos, (m_BulletTrans.position - vPos).normalized, vHitObj);
             }
         }
 

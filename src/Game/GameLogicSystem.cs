@@ -77,6 +77,7 @@ namespace Game
         private GameObject m_Treasure = null;
 
         private MoveTool m_Move;
+        private Coroutine m_WaitStage;
 
         /// <summary>
         /// Called once when level 1 loads outside a fight-scene load; sets up UI, the controller,
@@ -348,10 +349,12 @@ namespace Game
 
         public void WaitStage(float waitTime, System.Action callback = null)
         {
-            // Stopping by name targets coroutines started by that name; this one is started by
-            // IEnumerator, so earlier waits can still run alongside it.
-            StopCoroutine("WaitTime");
-            StartCoroutine(WaitTime(waitTime, callback));
+            // A new wait replaces the one still pending, so only its callback runs.
+            if (m_WaitStage != null)
+            {
+                StopCoroutine(m_WaitStage);
+            }
+            m_WaitStage = StartCoroutine(WaitTime(waitTime, callback));
         }
 
         public bool Fire()

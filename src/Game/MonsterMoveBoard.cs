@@ -56,7 +56,8 @@ namespace Game
 
         public void Simulate(float fDeltaTime)
         {
-            if (m_bIsTurning)
+            // A negative hard stage entry stops the board until the next stage.
+            if (m_bIsTurning && m_bHardStageEnable)
             {
                 CalcChangeFwd(fDeltaTime);
                 CalcSpeed(fDeltaTime);
@@ -161,6 +162,11 @@ namespace Game
             fCurTurnSpeed = 0;
             ChangeFwdCurTime = 0;
             m_nObstacle = 0;
+            fExtraSpeedTime = 1f;
+            m_fHardStageDeltaTime = 0;
+            m_fCurHardStageTime = 0;
+            m_nHardStageIndex = 0;
+            m_bHardStageEnable = true;
 
             m_bIsTurning = false;
 
@@ -177,8 +183,8 @@ namespace Game
 
         public void CreateMonster(StageDesc desc)
         {
-            // Clear resets speed, timers and the obstacle count and releases old monsters before
-            // the new description is used, so a board can be reused across stages.
+            // Clear resets speed, timers, the hard stage and the obstacle count and releases old
+            // monsters before the new description is used, so a board can be reused across stages.
             Clear();
             m_CurDesc = desc;
             // Called after m_CurDesc is set because it reads the speed range from it; it also
@@ -191,8 +197,9 @@ namespace Game
             if (nMon > 0)
             {
                 // Integer division, so any positions beyond nMon * segementCount all go to the
-                // last monster type rather than being dropped.
-                int segementCount = localPosList.Count / nMon;
+                // last monster type rather than being dropped. With fewer positions than IDs each
+                // position takes the next ID and the IDs left over are not used.
+                int segementCount = Mathf.Max(1, localPosList.Count / nMon);
                 int curSegement = 0;
 
                 m_TotalHp = 0;
@@ -202,8 +209,7 @@ namespace Game
                     // Monsters are spread over MonsterIDList in equal consecutive runs of
                     // segementCount positions; the last type absorbs the remainder. Example: 10
                     // positions, 3 IDs gives segementCount 3, so indices 0-2 use ID 0, 3-5 ID 1,
-                    // 6-9 ID 2. If there are fewer positions than IDs, segementCount is 0 and the
-                    // modulo throws.
+                    // 6-9 ID 2.
                     if (i >= segementCount && i % segementCount == 0 && curSegement < (nMon - 1))
                     {
                         curSegement++;
@@ -322,7 +328,7 @@ namespace Game
             changeSpeed *= (fMaxTurnSpeed > fCurTurnSpeed) ? 1 : -1;
             // Snapping once the gap is no larger than one step stops it overshooting and
             // oscillating around the target.
-            if (Mathf.Abs(fMaxTurnSpeed - fCurTurnSpeed) <= changeSpeed)
+            if (Mathf.Abs(fMaxTurnSpeed - fCurTurnSpeed) <= Mathf.Abs(changeSpeed))
             {
                 fCurTurnSpeed = fMaxTurnSpeed;
                 return;
@@ -913,9 +919,9 @@ namespace Game
             get
             {
                 // Compared in decimal against the configured fraction. Example: 300 of 1000 HP
-                // left with HardStageOpenPercent 0.3 gives 0.3 <= 0.3, so the hard stage opens. It
-                // shares the zero m_TotalHp hazard of OnHitMonster.
-                return (m_CurHp / m_TotalHp <= (decimal)m_CurDesc.HardStageOpenPercent);
+                // left with HardStageOpenPercent 0.3 gives 0.3 <= 0.3, so the hard stage opens. A
+                // board of obstacles alone has no HP and never opens it.
+                return (m_TotalHp > 0 && m_CurHp / m_TotalHp <= (decimal)m_CurDesc.HardStageOpenPercent);
             }
         }
 

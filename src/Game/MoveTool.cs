@@ -38,7 +38,9 @@ namespace Game
             m_fMoveSpeed = MoveSpeed;
             m_fRotationSpeed = RotationSpeed;
             m_vMovePos = vPos;
-            m_vMoveAngle = MathTool.Do360To180(vAngle);
+            // The target is taken in the engine's own Euler form (pitch within ±90), the form the
+            // rotation is read back in, so that all three axes can meet it.
+            m_vMoveAngle = MathTool.Do360To180(Quaternion.Euler(vAngle).eulerAngles);
             m_CallBack = CallBack;
             m_fDeleyTime = fDelayTime;
             StartCoroutine(EnterMoveToState());

@@ -121,8 +121,10 @@ namespace Game
             // Phase one first turns to face the travel direction; the final angle is applied in
             // Move2nd.
             m_vCurRotationAngle = MathTool.Do360To180(MathTool.ForwardToAngle((vDescPos - m_Trans.position).normalized));
-            // If the state is already Move1st, SetState does nothing, so the move and rotate flags
-            // are not reset for the new target.
+            // The flags are reset here as well, since SetState does nothing when the state is
+            // already Move1st.
+            m_bShipMoveEnd = false;
+            m_bShipRotationEnd = false;
             SetState(ShipState.Move1st);
         }
 
@@ -203,16 +205,17 @@ namespace Game
 
         private void EnterFightState()
         {
-            if (m_MoveCallBack != null)
-            {
-                // The callback is cleared before Fight's effects run, so it fires once per move or
-                // wait.
-                m_MoveCallBack();
-                m_MoveCallBack = null;
-            }
             PlayIdleAni();
             SoundMgr.GetInstance().StopSound(AudioType.ShipMove);
             MainUI.EnableBlood(false);
+            if (m_MoveCallBack != null)
+            {
+                // The callback is cleared before it runs and after Fight's effects, so it fires once
+                // per move or wait and may start the next one.
+                Action callBack = m_MoveCallBack;
+                m_MoveCallBack = null;
+                callBack();
+            }
         }
 
         private void EnterMove1stState()

@@ -198,7 +198,6 @@ namespace UnityEngine
         internal bool m_Awoken, m_Started, m_EnableSent;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return EngineHost.StartCoroutine(this, routine); }
-        /// <summary>Stops the coroutines of this behaviour started by that name: none, as coroutines start from an IEnumerator only.</summary>
-        public void StopCoroutine(string methodName) { }
+        public void StopCoroutine(Coroutine routine) { EngineHost.StopCoroutines(this, co => co == routine); }
     }
 }
