@@ -103,7 +103,7 @@ namespace Tools
 
                 if (fClock >= fConnterClock)
                 {
-                    return (fCurAngle > 0.0f ? -speed : speed);
+                    return (fCurAngle > fDescAngle ? -speed : speed);
                 }
                 return (fCurAngle > 0.0f ? speed : -speed);
             }
@@ -144,7 +144,7 @@ namespace Tools
 
                 if (fClock >= fConnterClock)
                 {
-                    return (fCurAngle > 0.0f ? -fConnterClock : fConnterClock);
+                    return (fCurAngle > fDescAngle ? -fConnterClock : fConnterClock);
                 }
                 return (fCurAngle > 0.0f ? fClock : -fClock);
             }

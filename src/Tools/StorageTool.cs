@@ -32,9 +32,10 @@ namespace Tools
             if (File.Exists(savePath))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                FileStream fsread = File.Open(savePath, FileMode.Open);
-                model = (T)formatter.Deserialize(fsread);
-                fsread.Close();
+                using (FileStream fsread = File.Open(savePath, FileMode.Open))
+                {
+                    model = (T)formatter.Deserialize(fsread);
+                }
             }
         }
 
@@ -46,10 +47,11 @@ namespace Tools
                 File.Delete(savePath);
             }
 
-            FileStream fswrite = File.Create(savePath);
-            BinaryFormatter bf = new BinaryFormatter();
-            bf.Serialize(fswrite, model);
-            fswrite.Close();
+            using (FileStream fswrite = File.Create(savePath))
+            {
+                BinaryFormatter bf = new BinaryFormatter();
+                bf.Serialize(fswrite, model);
+            }
         }
     }
 }

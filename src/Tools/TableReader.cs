@@ -48,7 +48,7 @@ namespace Tools
         {
             string text = GetStringFromTable(tableName, RowFirstCellContent, CellName);
             double value = 0;
-            double.TryParse(text, out value);
+            double.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             return value;
         }
 
@@ -56,7 +56,7 @@ namespace Tools
         {
             string text = GetStringFromTable(tableName, RowFirstCellContent, CellName);
             float value = 0;
-            float.TryParse(text, out value);
+            float.TryParse(text, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             return value;
         }
 
@@ -120,14 +120,14 @@ namespace Tools
         public static double GetNumberFromTable(string tableName, int RowIndex, string CellName)
         {
             string text = GetStringFromTable(tableName, RowIndex, CellName);
-            double value = System.Convert.ToDouble(text);
+            double value = System.Convert.ToDouble(text, CultureInfo.InvariantCulture);
             return value;
         }
 
         public static float GetSingleFromTable(string tableName, int RowIndex, string CellName)
         {
             string text = GetStringFromTable(tableName, RowIndex, CellName);
-            float value = System.Convert.ToSingle(text);
+            float value = System.Convert.ToSingle(text, CultureInfo.InvariantCulture);
             return value;
         }
 
@@ -161,16 +161,15 @@ namespace Tools
         public static decimal GetDecimalFromTable(string tableName, int RowIndex, string CellName)
         {
             string text = GetStringFromTable(tableName, RowIndex, CellName);
-            text = text.Split('.')[0];
 
             decimal value = new decimal(0);
             if (text.Contains("e") || text.Contains("E"))
             {
-                value = decimal.Parse(text, NumberStyles.Float);
+                value = decimal.Parse(text, NumberStyles.Float, CultureInfo.InvariantCulture);
             }
             else
             {
-                value = decimal.Parse(text);
+                value = decimal.Parse(text, CultureInfo.InvariantCulture);
             }
             return value;
         }
@@ -185,6 +184,12 @@ namespace Tools
         public ExcelTable(string TableName, string InputText)
         {
             string[] aText = InputText.Split('\n');
+            // A table saved with Windows line ends ends its title line with CR: its lines are the
+            // pieces between CRLFs, and a lone LF stays inside its cell.
+            if (aText[0].EndsWith("\r"))
+            {
+                aText = InputText.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+            }
             Rows = new List<TableRow>();
             TableTitle TmpTitle = new TableTitle();
             szName = TableName;
@@ -210,7 +215,7 @@ namespace Tools
                             i++;
                         }
                         TableRow TmpRow = new TableRow();
-                        TmpRow.Init(szRow, i - 1);
+                        TmpRow.Init(szRow, Rows.Count);
                         Rows.Add(TmpRow);
                     }
                 }
