@@ -290,6 +290,7 @@ public class MainUI : MonoBehaviour
         {  
 			OnExitBtn();
         }
+        SimulateTweenBar();
 	}
 
     private void AddEvent()
@@ -1267,9 +1268,8 @@ public class MainUI : MonoBehaviour
     float fBarMoveSpeed = 0.05f;
 
     /// <summary>
-    /// Moves the trailing health bar toward the real one. A rise snaps it up at once, and a drop
-    /// drains it at fBarMoveSpeed per second. Nothing in this class calls it, so the trailing bar
-    /// only moves if something outside calls this each frame.
+    /// Moves the trailing health bar toward the real one each frame. A rise snaps it up at once,
+    /// and a drop drains it at fBarMoveSpeed per second.
     /// </summary>
     private void SimulateTweenBar()
     {

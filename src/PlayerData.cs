@@ -119,18 +119,29 @@ public class PlayerData
         return ret;
     }
     public static string cfg_szFileLock = "FileLock";
+    private static PlayerData g_SaveData = null;
     /// <summary>
-    /// Saves on a thread-pool thread. The static lock string keeps two saves from writing at once,
-    /// and EndInvoke rethrows any save exception on the callback thread.
+    /// Saves on a thread-pool thread a copy taken now, so the game may go on changing the profile
+    /// meanwhile. The static lock string keeps two saves from writing at once, each writes the
+    /// newest copy waiting, and EndInvoke rethrows any save exception on the callback thread.
     /// </summary>
     public void SavetToLocal()
     {
+        PlayerData data = (PlayerData)MemberwiseClone();
+        data.OwnWeaponDict = new Dictionary<int, int>(OwnWeaponDict);
+        data.OwnShipDict = new Dictionary<int, int>(OwnShipDict);
+        data.OwnSceneDict = new Dictionary<int, int>(OwnSceneDict);
+        g_SaveData = data;
         Action asyncHandle = null;
         asyncHandle = new Action(()=>
         {
             lock (cfg_szFileLock)
             {
-                StorageTool.SaveClassToLocal(this);
+                PlayerData latest = System.Threading.Interlocked.Exchange(ref g_SaveData, null);
+                if (latest != null)
+                {
+                    StorageTool.SaveClassToLocal(latest);
+                }
             } 
         });
 

@@ -187,17 +187,17 @@ public class ServerDataSystem
         if (PlayerLocalData.OwnWeaponDict.ContainsKey(WeaponID))
         {
             PlayerLocalData.CurWeaponID = WeaponID;
-            if (SavetToFile)
-            {
-                SaveToLocal();
-            }
 
             // CannonChange fires only once per profile, on the first switch to a weapon other than
-            // 1.
+            // 1; the flag is set before the save so that it is kept.
             if (!PlayerLocalData.bHasChangedWeapon && WeaponID != 1)
             {
                 PlayerLocalData.bHasChangedWeapon = true;
                 ThirdPartEventTool.UnitEvent(ThirdPartEventType.CannonChange);
+            }
+            if (SavetToFile)
+            {
+                SaveToLocal();
             }
         }
     }

@@ -217,8 +217,8 @@ public class ShopUI : MonoBehaviour
     }
 
     /// <summary>
-    /// Reposition is skipped until Init has found the table; the coin label is refreshed each time
-    /// the shop opens.
+    /// Reposition is skipped until Init has found the table; the coin label and the buy button are
+    /// refreshed each time the shop opens.
     /// </summary>
     void OnEnable()
     {
@@ -228,6 +228,7 @@ public class ShopUI : MonoBehaviour
         {
             m_Table.Reposition();
             SetCurCost(ServerDataSystem.GetInstance().PlayerLocalData.Coin);
+            UpdateBuyBtnMsg();
         }
 
         Shop3DUI.Enable3DUI(true);

@@ -160,8 +160,7 @@ public class SoundMgr
     {
         foreach (AudioSource item in SourceList)
         {
-            // Volume applies to sources that exist now; sources added later by GetFreeSource start
-            // at their default volume.
+            // Sources added later by GetFreeSource take the music's volume, set below.
             item.volume = vol;
         }
 
@@ -199,6 +198,7 @@ public class SoundMgr
         if (Source == null)
         {
             Source = m_SourceObj.AddComponent<AudioSource>();
+            Source.volume = m_BGMusic.volume;
             SourceList.Add(Source);
         }
         return Source;

@@ -535,6 +535,11 @@ public class UplTVAds : ThirdPartAdvertisement
             LoadDict[(AdvertiseType)i] = false;
         }
         MainUI.EnableVideoNotice(false);
+        // A request waiting for the load is told that it failed.
+        if (g_VideoCallBack != null)
+        {
+            g_VideoCallBack(false);
+        }
         ClearFlag();
     }
 

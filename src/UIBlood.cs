@@ -28,6 +28,8 @@ public class UIBlood : MonoBehaviour
             return;
         }
         UIBlood blood = Game.ResourceMgr.CreateUIBlood(ObjType.Blood);
+        blood.gameObject.SetActive(true);
+        blood.transform.parent = g_Root;
 
         blood.Ajust();
 

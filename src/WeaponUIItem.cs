@@ -37,7 +37,7 @@ public class WeaponUIItem : MonoBehaviour
                     Item.SetState(ShopItemState.Invail);
                     break;
                 case ShopItemState.Scene:
-                    Item.SetState(ShopItemState.Invail);
+                    Item.Init(Game.TableMgr.GetInstance().GetSceneDescList().Find(p => p.ID == ItemID));
                     break;
                 case ShopItemState.Ship:
                     Item.Init(Game.TableMgr.GetInstance().GetShipDesc(ItemID));
