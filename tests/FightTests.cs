@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Game;
 using UnityEngine;
 using Xunit;
@@ -215,6 +217,75 @@ namespace Tests
                 game.Do("press " + Touch, "wait 3");
                 Assert.Equal("Level 1-2", game.Shown(Notice));
                 Assert.Equal("feibiao,feibiao,feibiao", game.Eval(Weapons));
+            }
+        }
+
+        /// <summary>Inside the game: stage 1 (one place on the board) with these monsters and hard stage, set turning.</summary>
+        static string SetStage(int[] monsters, int hardStage)
+        {
+            StageDesc desc = TableMgr.GetInstance().GetStageDesc(1);
+            desc.MonsterIDList = new List<int>(monsters);
+            desc.HardStageList = new List<int> { hardStage };
+            desc.HardStageOpenPercent = 1f;
+            MonsterMoveBoard board = GameLogicSystem.GetInstance().Board;
+            board.CreateMonster(desc);
+            board.EnableTurn(true);
+            return string.Join(",", board.GetComponentsInChildren<Monster>().Select(m => m.eType.ToString()).ToArray());
+        }
+
+        static string TwoTypesOnePlace() { return SetStage(new[] { 1, 2 }, 0); }
+        static string ObstacleAlone() { return SetStage(new[] { 5 }, 0); }
+        static string StopEntry() { return SetStage(new[] { 1 }, -3); }
+
+        static string Yaw()
+        {
+            return GameLogicSystem.GetInstance().Board.transform.eulerAngles.y.ToString(CultureInfo.InvariantCulture);
+        }
+
+        static string s_Done = string.Empty;
+
+        /// <summary>Inside the game: a second stage wait before the first ends, and a move that pitches past 90 degrees.</summary>
+        static string WaitTwiceAndPitchUp()
+        {
+            s_Done = string.Empty;
+            GameLogicSystem.GetInstance().WaitStage(0.2f, () => { s_Done += "first wait,"; });
+            GameLogicSystem.GetInstance().WaitStage(0.2f, () => { s_Done += "second wait,"; });
+            new GameObject("Mover").AddComponent<MoveTool>().MoveTo(Vector3.zero, new Vector3(120f, 0f, 0f), 15f, 200f, 0f, () => { s_Done += "moved,"; });
+            UIBlood.ShowDamage(12m, Vector3.zero);
+            UIBlood.ShowDamage(7m, Vector3.zero);
+            return s_Done;
+        }
+
+        static string Done()
+        {
+            return s_Done;
+        }
+
+        [Fact]
+        public void TheBoardMovesAndWaitsKeepTheirRules()
+        {
+            using (GameSession game = new GameSession())
+            {
+                game.Do("wait 3", "click UI Root/Middle/StartGame", "wait 3");
+                Assert.Equal("npc001", game.Eval(TwoTypesOnePlace));
+
+                Assert.Equal("npc005", game.Eval(ObstacleAlone));
+                string yaw = game.Eval(Yaw);
+                Assert.DoesNotContain("Exception", game.Do("wait 0.5"));
+                Assert.NotEqual(yaw, game.Eval(Yaw));
+
+                game.Eval(StopEntry);
+                game.Do("wait 0.1");
+                yaw = game.Eval(Yaw);
+                game.Do("wait 1");
+                Assert.Equal(yaw, game.Eval(Yaw));
+
+                Assert.Equal(string.Empty, game.Eval(WaitTwiceAndPitchUp));
+                game.Do("wait 1");
+                Assert.Equal("second wait,moved,", game.Eval(Done));
+                string[] labels = game.Do("show").Split('\n').Where(l => l.Contains("Label: -")).ToArray();
+                Assert.Equal(2, labels.Length);
+                Assert.All(labels, l => Assert.StartsWith("UI Root/BloodUIRoot/", l));
             }
         }
     }
