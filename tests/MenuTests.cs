@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Xunit;
 
 namespace Tests
@@ -73,9 +74,25 @@ namespace Tests
             return UnityEngine.GameObject.Find("UI Root").transform.Find("Setting/Container").localScale.y.ToString();
         }
 
+        /// <summary>Inside the game: the volumes of the effect sources after two sounds overlap at volume 0.3.</summary>
+        static string EffectVolumes()
+        {
+            SoundMgr.GetInstance().SetVoice(0.3f);
+            SoundMgr.GetInstance().Play2DSound(AudioType.ShipMove, true);
+            SoundMgr.GetInstance().Play2DSound(AudioType.ShipMove, true);
+            SoundMgr.GetInstance().StopSound();
+            return string.Join(",", UnityEngine.GameObject.Find("SoundMusic").GetComponentsInChildren<UnityEngine.AudioSource>().Select(s => s.volume.ToString()).ToArray());
+        }
+
         static string QuitRequested()
         {
             return UnityEngine.EngineHost.QuitRequested.ToString();
+        }
+
+        /// <summary>Inside the game: the row ID a shop item of scene 2 stands for.</summary>
+        static string SceneItemID()
+        {
+            return WeaponUIItem.Create(2, ShopItemState.Scene, UnityEngine.GameObject.Find("UI Root").transform).ItemID.ToString();
         }
 
         static string ShopPreview()
@@ -101,6 +118,7 @@ namespace Tests
             {
                 game.Do("wait 3", "click UI Root/Setting", "wait 0.3");
                 Assert.Equal("1", game.Eval(SettingScale));
+                Assert.Equal("0.3,0.3", game.Eval(EffectVolumes));
                 game.Do("click UI Root/Setting/Container/Voice");
                 Assert.Equal("on", game.Shown("UI Root/Setting/Container/Voice"));
                 game.Do("click UI Root/Setting", "wait 0.3");
@@ -205,6 +223,20 @@ namespace Tests
                 game.Do("click " + Shop + "BackBtn");
                 Assert.Null(game.Shown(Shop + "CoinBottom/Cost"));
                 Assert.Equal("800", game.Shown("UI Root/CoinBottom/CoinText"));
+
+                // A locked weapon chosen while the coins cover it cannot be bought once they no longer do.
+                game.Do("click UI Root/Bottom/ChangeWeapon");
+                int locked = 1;
+                while (game.Shown(Item + "[" + locked + "]/Lock") == null)
+                {
+                    locked++;
+                }
+                game.Do("click " + Item + "[" + locked + "]", "click " + Shop + "BackBtn");
+                game.Do("click " + Bottom + "UpLevelBtn", "click " + Bottom + "UpLevelBtn", "click " + Bottom + "UpLevelBtn");
+                game.Do("click UI Root/Bottom/ChangeWeapon", "click " + Shop + "BtnLayer/BuyBtn");
+                Assert.Equal("[b]325", game.Shown(Shop + "CoinBottom/Cost"));
+                Assert.Equal(8, LockedCount(game));
+                Assert.Equal("2", game.Eval(SceneItemID));
             }
         }
 
