@@ -117,7 +117,8 @@ namespace Game
                 m_MoveCallBack = CallBack;
             }
             m_vMoveTargetPos = vDescPos;
-            m_vRotationTargetAngle = MathTool.Do360To180(vTargetAngle);
+            // Taken in the engine's own Euler form, the form DoRotation reads back, as MoveTool does.
+            m_vRotationTargetAngle = MathTool.Do360To180(Quaternion.Euler(vTargetAngle).eulerAngles);
             // Phase one first turns to face the travel direction; the final angle is applied in
             // Move2nd.
             m_vCurRotationAngle = MathTool.Do360To180(MathTool.ForwardToAngle((vDescPos - m_Trans.position).normalized));
