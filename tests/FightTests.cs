@@ -244,8 +244,8 @@ namespace Tests
 
         static string s_Done = string.Empty;
 
-        /// <summary>Inside the game: a second stage wait before the first ends, and a move that pitches past 90 degrees.</summary>
-        static string WaitTwiceAndPitchUp()
+        /// <summary>Inside the game: a second stage wait before the first ends, a move that pitches past 90 degrees, and two damage labels at once.</summary>
+        static string WaitTwicePitchUpAndShowDamage()
         {
             s_Done = string.Empty;
             GameLogicSystem.GetInstance().WaitStage(0.2f, () => { s_Done += "first wait,"; });
@@ -280,7 +280,7 @@ namespace Tests
                 game.Do("wait 1");
                 Assert.Equal(yaw, game.Eval(Yaw));
 
-                Assert.Equal(string.Empty, game.Eval(WaitTwiceAndPitchUp));
+                Assert.Equal(string.Empty, game.Eval(WaitTwicePitchUpAndShowDamage));
                 game.Do("wait 1");
                 Assert.Equal("second wait,moved,", game.Eval(Done));
                 string[] labels = game.Do("show").Split('\n').Where(l => l.Contains("Label: -")).ToArray();
