@@ -41,7 +41,7 @@ public class EventManager
     }
 
     //添加事件
-    private static void Add(string key, object target, MethodInfo metod, int paramNum)
+    private static void Add(string key, object target, MethodInfo method, int paramNum)
     {
         List<Events> list = null;
         
@@ -54,7 +54,7 @@ public class EventManager
 
         //添加响应列表
         Events events;
-        events.info = metod;
+        events.info = method;
         events.Target = target;
         events.ParamCount = paramNum;
         FuncDict[key].Add(events);

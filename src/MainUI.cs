@@ -324,9 +324,9 @@ public class MainUI : MonoBehaviour
             m_Data.Coin -= CurPropCost;
             // Adds one level to the selected property, then refreshes. UpdateCoin also refreshes
             // the cost and labels for the new level.
-            AddPlayeDataProp(szCurPropName, 1);
+            AddPlayerDataProp(szCurPropName, 1);
             UpdateCoin();
-            m_Data.SavetToLocal();
+            m_Data.SaveToLocal();
             SoundMgr.GetInstance().Play2DSound(AudioType.LevelUp);
         }
         else
@@ -358,7 +358,7 @@ public class MainUI : MonoBehaviour
         EnableUnit(true);
         EnableBlood(false);
 
-        UpdateOffineData();
+        UpdateOfflineData();
         
 		ServerDataSystem serverData = ServerDataSystem.GetInstance();
         // Advances the saved level only on a win and only below the level cap. At the cap, the
@@ -594,14 +594,14 @@ public class MainUI : MonoBehaviour
         // The toggle reads inverted: checked means sound is off. InitSetting writes the same
         // inversion back, so both places must change together.
         m_Data.VoiceOpen = !UIToggle.current.value;
-        m_Data.SavetToLocal();
+        m_Data.SaveToLocal();
     }
 
     private void onShakeToggle()
     {
         // Same inversion as the voice toggle: checked means vibration is off.
         m_Data.ShakeOpen = !UIToggle.current.value;
-        m_Data.SavetToLocal();
+        m_Data.SaveToLocal();
     }
 
     /// <summary>
@@ -1061,7 +1061,7 @@ public class MainUI : MonoBehaviour
         return Ret;
     }
 
-    private void AddPlayeDataProp(string Name, int AddVal)
+    private void AddPlayerDataProp(string Name, int AddVal)
     {
         switch (Name)
         {
@@ -1220,7 +1220,7 @@ public class MainUI : MonoBehaviour
     {
         ResourceMgr.InitUIPrefab(1);
     }
-    private void UpdateOffineData()
+    private void UpdateOfflineData()
     {
 		// Uses local device time. OnGameOver and CalcOfflineCoin both stamp it, so offline time is
 		// counted from the last game end or screen init.
@@ -1238,12 +1238,12 @@ public class MainUI : MonoBehaviour
         }
         // Resets the offline clock after the check. Moving it before CalcOfflineTime would always
         // give a near-zero span.
-        UpdateOffineData();
+        UpdateOfflineData();
     }
 
 	private void LockWeapon( int WeaponID )
 	{
-        m_Shop.LockWeapoon( WeaponID);
+        m_Shop.LockWeapon( WeaponID);
         ServerDataSystem.GetInstance().LockWeapon(WeaponID);
 	}
 

@@ -125,7 +125,7 @@ public class PlayerData
     /// meanwhile. The static lock string keeps two saves from writing at once, each writes the
     /// newest copy waiting, and EndInvoke rethrows any save exception on the callback thread.
     /// </summary>
-    public void SavetToLocal()
+    public void SaveToLocal()
     {
         PlayerData data = (PlayerData)MemberwiseClone();
         data.OwnWeaponDict = new Dictionary<int, int>(OwnWeaponDict);

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public struct SelfAdaptionParam
 {
-    public Vector3 vOfferSet;
+    public Vector3 vOffset;
     public SelfAdaption.OriginPosition selfPivot;
     public SelfAdaption.OriginPosition originPosition;
 
     public void Init(SelfAdaption selfAdaption)
 	{
-		vOfferSet = selfAdaption.Offset;
+		vOffset = selfAdaption.Offset;
 		selfPivot = selfAdaption.selfPivot;
 		originPosition = selfAdaption.originPosition;
 	}
@@ -31,8 +31,8 @@ public partial class SelfAdaption : MonoBehaviour
 	[HideInInspector]
 	public Vector2Delegate afterAdjust;
 
-	public static float fourceWidth = 0;
-	public static float fourceHeight = 0;
+	public static float forceWidth = 0;
+	public static float forceHeight = 0;
 
 	private bool IsAdjusted = false;
 	private Vector2 m_ScreenSize;
@@ -173,12 +173,12 @@ public partial class SelfAdaption : MonoBehaviour
 	}
 	public static float screenWidth{
 		get{
-			return fourceWidth > 0 ? fourceWidth : NGUITools.screenSize.x;
+			return forceWidth > 0 ? forceWidth : NGUITools.screenSize.x;
 		}
 	}
 	public static float screenHeight{
 		get{
-			return fourceHeight > 0 ? fourceHeight : NGUITools.screenSize.y;
+			return forceHeight > 0 ? forceHeight : NGUITools.screenSize.y;
 		}
 	}
 	
@@ -404,7 +404,7 @@ public partial class SelfAdaption : MonoBehaviour
 
 	public void AdjustSelfAdaptionParam(SelfAdaptionParam param)
 	{
-		Offset = param.vOfferSet;
+		Offset = param.vOffset;
 		selfPivot = param.selfPivot;
 		originPosition = param.originPosition;
 

@@ -182,7 +182,7 @@ public class ServerDataSystem
         }
     }
 
-    public void ChangeCurWeapon(int WeaponID, bool SavetToFile = true)
+    public void ChangeCurWeapon(int WeaponID, bool SaveToFile = true)
     {
         if (PlayerLocalData.OwnWeaponDict.ContainsKey(WeaponID))
         {
@@ -195,31 +195,31 @@ public class ServerDataSystem
                 PlayerLocalData.bHasChangedWeapon = true;
                 ThirdPartEventTool.UnitEvent(ThirdPartEventType.CannonChange);
             }
-            if (SavetToFile)
+            if (SaveToFile)
             {
                 SaveToLocal();
             }
         }
     }
 
-    public void ChangeCurShip(int ShipID, bool SavetToFile)
+    public void ChangeCurShip(int ShipID, bool SaveToFile)
     {
         if (PlayerLocalData.OwnShipDict.ContainsKey(ShipID))
         {
             PlayerLocalData.CurShipID = ShipID;
-            if (SavetToFile)
+            if (SaveToFile)
             {
                 SaveToLocal();
             }
         }
     }
 
-    public void ChangeCurScene(int SceneID, bool SavetToFile)
+    public void ChangeCurScene(int SceneID, bool SaveToFile)
     {
         if (PlayerLocalData.OwnSceneDict.ContainsKey(SceneID))
         {
             PlayerLocalData.CurSceneID = SceneID;
-            if (SavetToFile)
+            if (SaveToFile)
             {
                 SaveToLocal();
             }
@@ -228,7 +228,7 @@ public class ServerDataSystem
 
     public void SaveToLocal()
     {
-        PlayerLocalData.SavetToLocal();
+        PlayerLocalData.SaveToLocal();
     }
 
     public void UnlockScene(int SceneID, bool SaveToFile)

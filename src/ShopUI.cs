@@ -190,7 +190,7 @@ public class ShopUI : MonoBehaviour
         m_Table.Reposition();
     }
 
-    public void LockWeapoon(int WeaponID)
+    public void LockWeapon(int WeaponID)
     {
         var item = WeaponList.Find(p=> { return p.ItemID == WeaponID; });
         if(item != null)

@@ -215,9 +215,9 @@ public class MopubAds : ThirdPartAdvertisement
     {
         // Playback is not immediate. The video is only requested here, and it is shown in
         // onRewardedVideoLoaded once the SDK reports it loaded for the current type.
-        string adUnditID = GetUnitIDByAdsType(eType);
+        string adUnitID = GetUnitIDByAdsType(eType);
         MainUI.EnableVideoNotice(true);
-        MoPubAndroid.RequestRewardedVideo(adUnditID);
+        MoPubAndroid.RequestRewardedVideo(adUnitID);
     }
 
     void onSDKInit(string adUnitId)

@@ -31,7 +31,7 @@ public class UIBlood : MonoBehaviour
         blood.gameObject.SetActive(true);
         blood.transform.parent = g_Root;
 
-        blood.Ajust();
+        blood.Adjust();
 
         blood.StartMove(vWorldPos, damage);
     }
@@ -47,7 +47,7 @@ public class UIBlood : MonoBehaviour
         blood.gameObject.SetActive(true);
         blood.transform.parent = g_Root;
 
-        blood.Ajust();
+        blood.Adjust();
 
         blood.Show(trans);
     }
@@ -94,7 +94,7 @@ public class UIBlood : MonoBehaviour
         m_Tween.enabled = false;
     }
 
-    public void Ajust()
+    public void Adjust()
     {
         m_Adaption.Adjust();
     }

@@ -51,7 +51,7 @@ public class UITalk : MonoBehaviour
 
     }
 
-    public void Ajust()
+    public void Adjust()
     {        
         m_Adaption.Adjust();
     }
@@ -63,7 +63,7 @@ public class UITalk : MonoBehaviour
         fKeepTime = keepTime;
         fCurTime = 0;
 
-        Ajust();
+        Adjust();
     }
 
     public void Release()

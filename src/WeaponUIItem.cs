@@ -3,7 +3,7 @@ using UnityEngine;
 public class WeaponUIItem : MonoBehaviour
 {
     const string cfg_Path = "Prefab/UI/WeaponUIItem";
-    const string cfg_DefalutItemName = "WeaponDefault";
+    const string cfg_DefaultItemName = "WeaponDefault";
     
     UISprite    m_Icon;
     UISprite	m_Select;
@@ -218,7 +218,7 @@ public class WeaponUIItem : MonoBehaviour
     void EnterInvailState()
     {        
         m_Icon.gameObject.SetActive(true);
-        m_Icon.spriteName = cfg_DefalutItemName;
+        m_Icon.spriteName = cfg_DefaultItemName;
 
         // An empty slot hides lock and selection and disables the toggle, so it can never raise a
         // select event.

@@ -29,7 +29,7 @@ namespace Tests
         public void TablesReadRowsAndNumbersWhateverTheLineEndsAndLocale()
         {
             ExcelTable windows = new ExcelTable("windows", "ID\tName\r\n1\ta\r\n2\tb\r\n3\tc\r\n");
-            Assert.Equal(3, windows.nTotleNum);
+            Assert.Equal(3, windows.nTotalNum);
             Assert.Equal("c", windows.GetTextByRowIndexCellName(2, "Name"));
 
             ExcelTable gap = new ExcelTable("gap", "ID\tName\n\n1\ta\n2\tb\n");
@@ -39,7 +39,7 @@ namespace Tests
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
-                TableReader.LoadResouceTable("Data/power", "power-test");
+                TableReader.LoadResourceTable("Data/power", "power-test");
                 Assert.Equal(1.05f, TableReader.GetSingleFromTable("power-test", 1, "Speed"));
                 Assert.Equal(1.05m, TableReader.GetDecimalFromTable("power-test", 1, "Speed"));
             }

@@ -505,7 +505,7 @@ public struct BulletDesc
     public ObjType BlastEffect;
     public ObjType MaskEffect;
 	public float BulletRadius;
-	public float BulletLenth;
+	public float BulletLength;
 	public float BulletRotationSpeed;
 }
 

@@ -41,7 +41,7 @@ namespace Game
             m_Desc = (BulletDesc)desc;
 
             // The blast damage follows the weapon damage, so InitParams computes it.
-            InitBlastProbility();
+            InitBlastProbability();
 
             m_BulletTrans = transform.Find(cfg_BulletName);
         }
@@ -242,7 +242,7 @@ namespace Game
             m_nBlastDamage = m_nDamage + ServerDataSystem.GetInstance().Config.nBlastBase * (decimal)(1.0f + m_Desc.BlastDamageScale );
         }
 
-        private void InitBlastProbility()
+        private void InitBlastProbability()
         {
             m_fBlastProbability = ServerDataSystem.GetInstance().CurBlastProbability() * (1f + m_Desc.BlastProbability);
         }

@@ -17,7 +17,7 @@ namespace Game
 
         List<LivingObj> m_MonsterList = new List<LivingObj>();
         // 回收跑道上的废弃怪物
-        List<LivingObj> m_RelaseMonsterList = new List<LivingObj>();
+        List<LivingObj> m_ReleaseMonsterList = new List<LivingObj>();
 
         Transform m_Trans;
         bool m_bIsTurning = false;
@@ -51,7 +51,7 @@ namespace Game
             m_Trans.position = m_vStartPos;
 
             m_Move = NGUITools.AddMissingComponent<MoveTool>(gameObject);
-            m_Move.Waitting(m_vPos, m_Trans.eulerAngles, 0.1f, CallBack);
+            m_Move.Waiting(m_vPos, m_Trans.eulerAngles, 0.1f, CallBack);
         }
 
         public void Simulate(float fDeltaTime)
@@ -81,21 +81,21 @@ namespace Game
                 monster.Simulate(fDeltatime);
                 if (monster.isDead)
                 {
-                    m_RelaseMonsterList.Add(monster);
+                    m_ReleaseMonsterList.Add(monster);
                 }
             }
 
             // Dead monsters are gathered first and removed afterwards because removing from
             // m_MonsterList inside its own foreach would invalidate the enumerator.
-            if (m_RelaseMonsterList.Count > 0)
+            if (m_ReleaseMonsterList.Count > 0)
             {
-                foreach (LivingObj monster in m_RelaseMonsterList)
+                foreach (LivingObj monster in m_ReleaseMonsterList)
                 {
                     monster.onRelease();
                     m_MonsterList.Remove(monster);
                 }
 
-                m_RelaseMonsterList.Clear();
+                m_ReleaseMonsterList.Clear();
             }
         }
 
@@ -111,7 +111,7 @@ namespace Game
 
                 // The object is destroyed only after the sink movement finishes, and the callback
                 // runs after that destruction.
-                m_Move.Waitting(m_vStartPos, m_Trans.eulerAngles, 0.1f, () =>
+                m_Move.Waiting(m_vStartPos, m_Trans.eulerAngles, 0.1f, () =>
                 {
                     ResourceMgr.DestroyObj(m_CurDesc.MonsterBoardType, this.gameObject);
                     if (callback != null)
@@ -196,26 +196,26 @@ namespace Game
             int nMon = m_CurDesc.MonsterIDList.Count;
             if (nMon > 0)
             {
-                // Integer division, so any positions beyond nMon * segementCount all go to the
+                // Integer division, so any positions beyond nMon * segmentCount all go to the
                 // last monster type rather than being dropped. With fewer positions than IDs each
                 // position takes the next ID and the IDs left over are not used.
-                int segementCount = Mathf.Max(1, localPosList.Count / nMon);
-                int curSegement = 0;
+                int segmentCount = Mathf.Max(1, localPosList.Count / nMon);
+                int curSegment = 0;
 
                 m_TotalHp = 0;
 
                 for (int i = 0; i < localPosList.Count; ++i)
                 {
                     // Monsters are spread over MonsterIDList in equal consecutive runs of
-                    // segementCount positions; the last type absorbs the remainder. Example: 10
-                    // positions, 3 IDs gives segementCount 3, so indices 0-2 use ID 0, 3-5 ID 1,
+                    // segmentCount positions; the last type absorbs the remainder. Example: 10
+                    // positions, 3 IDs gives segmentCount 3, so indices 0-2 use ID 0, 3-5 ID 1,
                     // 6-9 ID 2.
-                    if (i >= segementCount && i % segementCount == 0 && curSegement < (nMon - 1))
+                    if (i >= segmentCount && i % segmentCount == 0 && curSegment < (nMon - 1))
                     {
-                        curSegement++;
+                        curSegment++;
                     }
 
-                    MonsterDesc monsterDesc = TableMgr.GetInstance().GetMonsterDesc(m_CurDesc.MonsterIDList[curSegement]);
+                    MonsterDesc monsterDesc = TableMgr.GetInstance().GetMonsterDesc(m_CurDesc.MonsterIDList[curSegment]);
                     if (monsterDesc.MonGroup == MonsterGroup.Obstacle)
                     {
                         m_nObstacle++;
@@ -967,11 +967,11 @@ namespace Game
             {
                 // Turn parameters are copied in whole, so each step sets its own start speed,
                 // target speed, ramp time and how long it lasts before the next step.
-                TurnDesc trunDesc = TableMgr.GetInstance().GetTurnDesc(stageTurnType);
-                fCurTurnSpeed = trunDesc.fStartSpeed;
-                fMaxTurnSpeed = trunDesc.fMaxSpeed;
-                fExtraSpeedTime = trunDesc.fExtraTime;
-                m_fHardStageDeltaTime = trunDesc.fKeepTime;
+                TurnDesc turnDesc = TableMgr.GetInstance().GetTurnDesc(stageTurnType);
+                fCurTurnSpeed = turnDesc.fStartSpeed;
+                fMaxTurnSpeed = turnDesc.fMaxSpeed;
+                fExtraSpeedTime = turnDesc.fExtraTime;
+                m_fHardStageDeltaTime = turnDesc.fKeepTime;
             }
         }
 

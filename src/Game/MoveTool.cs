@@ -18,7 +18,7 @@ namespace Game
         private Transform m_Trans;
         private float m_fMoveSpeed = 15.0f;
         private float m_fRotationSpeed = 20.0f;
-        private float m_fDeleyTime;
+        private float m_fDelayTime;
         private float m_fCurTime;
         private Action m_CallBack;
         private Vector3 vRotation;
@@ -42,15 +42,15 @@ namespace Game
             // rotation is read back in, so that all three axes can meet it.
             m_vMoveAngle = MathTool.Do360To180(Quaternion.Euler(vAngle).eulerAngles);
             m_CallBack = CallBack;
-            m_fDeleyTime = fDelayTime;
+            m_fDelayTime = fDelayTime;
             StartCoroutine(EnterMoveToState());
         }
 
-        public void Waitting(Vector3 vPos, Vector3 vAngle, float fDelay, Action CallBack = null)
+        public void Waiting(Vector3 vPos, Vector3 vAngle, float fDelay, Action CallBack = null)
         {
             m_vMovePos = vPos;
             m_vMoveAngle = MathTool.Do360To180(vAngle);
-            m_fDeleyTime = fDelay;
+            m_fDelayTime = fDelay;
             m_fCurTime = 0.0f;
             m_CallBack = CallBack;
             m_bIsWaiting = true;
@@ -71,7 +71,7 @@ namespace Game
 
         IEnumerator EnterMoveToState()
         {
-            yield return new WaitForSeconds(m_fDeleyTime);
+            yield return new WaitForSeconds(m_fDelayTime);
             m_bIsMoving = true;
             m_bIsRotation = true;
         }
@@ -91,9 +91,9 @@ namespace Game
 
         private void SimulateWaitState(float fDeltaTime)
         {
-            if (m_fCurTime >= m_fDeleyTime)
+            if (m_fCurTime >= m_fDelayTime)
             {
-                // Waitting teleports straight to the target in world space, whereas MoveTo eases
+                // Waiting teleports straight to the target in world space, whereas MoveTo eases
                 // in local space.
                 m_Trans.position = m_vMovePos;
                 m_Trans.eulerAngles = m_vMoveAngle;

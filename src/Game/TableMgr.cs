@@ -108,7 +108,7 @@ namespace Game
         {
             foreach (string tableName in TableNameList)
             {
-                TableReader.LoadResouceTable(cfg_ExcelBasePath + tableName, tableName);
+                TableReader.LoadResourceTable(cfg_ExcelBasePath + tableName, tableName);
             }
         }
         #region Table Info By Idx
@@ -334,7 +334,7 @@ namespace Game
             if (!m_ConfigDesc.isLoad)
             {
                 // The config table is only ever read at row 0; any further rows are ignored.
-                m_ConfigDesc = ReadConfgiDesc();
+                m_ConfigDesc = ReadConfigDesc();
             }
             return m_ConfigDesc;
         }
@@ -348,10 +348,10 @@ namespace Game
             // the list stays empty, and each call counts the rows again.
             if (WeaponList.Count <= 0)
             {
-                // Rows are read by position, 0 to totleRow - 1, not by ID. Duplicate IDs therefore
+                // Rows are read by position, 0 to totalRow - 1, not by ID. Duplicate IDs therefore
                 // both appear here, while the id getters return the first match.
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_WeaponTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_WeaponTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     WeaponList.Add(ReadWeaponDescByRowIndex(index));
                 }
@@ -363,8 +363,8 @@ namespace Game
         {
             if (MonsterList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_MonsterTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_MonsterTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     MonsterList.Add(ReadMonsterDescByRowIndex(index));
                 }
@@ -376,8 +376,8 @@ namespace Game
         {
             if (LevelList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_LevelTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_LevelTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     LevelList.Add(ReadLevelDescByRowIndex(index));
                 }
@@ -389,8 +389,8 @@ namespace Game
         {
             if (StageList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_StageTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_StageTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     StageList.Add(ReadStageDescByRowIndex(index));
                 }
@@ -402,8 +402,8 @@ namespace Game
         {
             if (BulletList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_BulletTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_BulletTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     BulletList.Add(ReadBulletDescByRowIndex(index));
                 }
@@ -415,8 +415,8 @@ namespace Game
         {
             if (DropItemList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_DropItemTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_DropItemTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     DropItemList.Add(ReadDropItemDescByRowIndex(index));
                 }
@@ -428,8 +428,8 @@ namespace Game
         {
             if (DropItemContentList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_DropItemContentTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_DropItemContentTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     DropItemContentList.Add(ReadDropItemContentDescByRowIndex(index));
                 }
@@ -441,8 +441,8 @@ namespace Game
         {
             if (ItemList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_ItemTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_ItemTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     ItemList.Add(ReadItemDescByRowIndex(index));
                 }
@@ -454,8 +454,8 @@ namespace Game
         {
             if (SoundList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_SoundTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_SoundTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     // ReadSoundDesc takes a row index, not an ID, so the sound list is also built
                     // in row order.
@@ -468,8 +468,8 @@ namespace Game
         {
             if (PowerList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_PowerTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_PowerTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     PowerList.Add(ReadPowerDescByRowIndex(index));
                 }
@@ -480,8 +480,8 @@ namespace Game
         {
             if (ShipList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_ShipTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_ShipTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     ShipList.Add(ReadShipDescByRowIndex(index));
                 }
@@ -493,8 +493,8 @@ namespace Game
         {
             if (WordList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_WordTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_WordTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     WordList.Add(ReadWordDescByRowIndex(index));
                 }
@@ -505,8 +505,8 @@ namespace Game
         {
             if (TurnList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_TurnTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_TurnTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     TurnList.Add(ReadTurnDescByRowIndex(index));
                 }
@@ -517,8 +517,8 @@ namespace Game
         {
             if (SceneList.Count <= 0)
             {
-                int totleRow = TableReader.GetTableTotleRowNum(cfg_SceneTableName);
-                for (int index = 0; index < totleRow; index++)
+                int totalRow = TableReader.GetTableTotalRowNum(cfg_SceneTableName);
+                for (int index = 0; index < totalRow; index++)
                 {
                     SceneList.Add(ReadSceneDescByRowIndex(index));
                 }
@@ -531,7 +531,7 @@ namespace Game
         /// Builds the global settings from the first row of the config table. isLoad is set last so
         /// GetConfig treats the result as loaded and never re-reads it.
         /// </summary>
-        private ConfigDesc ReadConfgiDesc()
+        private ConfigDesc ReadConfigDesc()
         {
             ConfigDesc Desc = new ConfigDesc();
             int Idx = 0;
@@ -841,7 +841,7 @@ namespace Game
             Desc.BlastEffect = (ObjType)TableReader.GetIntFromTable(cfg_BulletTableName, Index, "BlastEffect");
             Desc.MaskEffect = (ObjType)TableReader.GetIntFromTable(cfg_BulletTableName, Index, "BlastMask");
             Desc.BulletRadius = TableReader.GetSingleFromTable(cfg_BulletTableName, Index, "BulletRange");
-            Desc.BulletLenth = TableReader.GetSingleFromTable(cfg_BulletTableName, Index, "BulletLength");
+            Desc.BulletLength = TableReader.GetSingleFromTable(cfg_BulletTableName, Index, "BulletLength");
             Desc.BlastProbability = TableReader.GetSingleFromTable(cfg_BulletTableName, Index, "BlastProbability");
             Desc.BulletRotationSpeed = TableReader.GetSingleFromTable(cfg_BulletTableName, Index, "BulletRotation");
             return Desc;

@@ -48,7 +48,7 @@ namespace Game
             //子弹
             m_BulletDesc = TableMgr.GetInstance().GetBulletDesc(m_Desc.nBulletID);
             //初始化武器伤害值
-            InitDamamge();
+            InitDamage();
             //初始化开火的效果位置
             InitFirePos();
             //初始化开火的效果
@@ -284,7 +284,7 @@ namespace Game
         /// <summary>
         /// 初始化武器伤害值
         /// </summary>
-        private void InitDamamge()
+        private void InitDamage()
         {
             // Damage is the server's current damage scaled by 1 + DamageScale, e.g. 100 with
             // DamageScale 0.2 gives 120.

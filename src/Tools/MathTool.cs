@@ -6,9 +6,9 @@ namespace Tools
     public class MathTool
     {
         static Vector2 ScreenSize = Vector2.zero;
-        static public Vector3 AngleToForward(Vector3 EularAngle)
+        static public Vector3 AngleToForward(Vector3 EulerAngle)
         {
-            Quaternion angle = Quaternion.Euler(EularAngle);
+            Quaternion angle = Quaternion.Euler(EulerAngle);
             return (angle*Vector3.forward).normalized;
         }
         static public Vector3 ForwardToAngle(Vector3 Forward)
@@ -82,7 +82,7 @@ namespace Tools
             else
             {
                 float fClock = 0.0f;
-                float fConnterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDescAngle);
+                float fCounterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDescAngle);
                 if (fCurAngle > 0.0f)
                 {
                     fClock += (180.0f - fCurAngle);
@@ -101,7 +101,7 @@ namespace Tools
                     fClock += (180.0f + fDescAngle);
                 }
 
-                if (fClock >= fConnterClock)
+                if (fClock >= fCounterClock)
                 {
                     return (fCurAngle > fDescAngle ? -speed : speed);
                 }
@@ -123,7 +123,7 @@ namespace Tools
             else
             {
                 float fClock = 0.0f;
-                float fConnterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDescAngle);
+                float fCounterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDescAngle);
                 if (fCurAngle > 0.0f)
                 {
                     fClock += (180.0f - fCurAngle);
@@ -142,9 +142,9 @@ namespace Tools
                     fClock += (180.0f + fDescAngle);
                 }
 
-                if (fClock >= fConnterClock)
+                if (fClock >= fCounterClock)
                 {
-                    return (fCurAngle > fDescAngle ? -fConnterClock : fConnterClock);
+                    return (fCurAngle > fDescAngle ? -fCounterClock : fCounterClock);
                 }
                 return (fCurAngle > 0.0f ? fClock : -fClock);
             }

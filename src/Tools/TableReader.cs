@@ -11,7 +11,7 @@ namespace Tools
         public const string Cfg_DefaultValue = "undefined";
         static Dictionary<string, ExcelTable> tableDict = new Dictionary<string, ExcelTable>();
 
-        public static void LoadResouceTable(string TableResourcePath, string TableName)
+        public static void LoadResourceTable(string TableResourcePath, string TableName)
         {
             TextAsset Asset = Resources.Load<TextAsset>(TableResourcePath);
             if (Asset != null && !string.IsNullOrEmpty(Asset.text))
@@ -80,12 +80,12 @@ namespace Tools
         /// <summary>
         /// 得到总共的行数
         /// </summary>
-        public static int GetTableTotleRowNum(string tableName)
+        public static int GetTableTotalRowNum(string tableName)
         {
             ExcelTable table;
             if (tableDict.TryGetValue(tableName, out table))
             {
-                return table.nTotleNum;
+                return table.nTotalNum;
             }
             return 0;
         }
@@ -274,7 +274,7 @@ namespace Tools
             return Title;
         }
 
-        public int nTotleNum
+        public int nTotalNum
         {
             get
             {
