@@ -49,9 +49,9 @@ public class MainUI : MonoBehaviour
     private UIButton m_UnitLoseHomeBtn;
 
     private UIToggle m_DamageToggle;
-    private UIToggle m_DamageRangeToggle;
+    private UIToggle m_SpeedToggle;
     private UIToggle m_BlastToggle;
-    private UIToggle m_CoinToggle;
+    private UIToggle m_OfflineToggle;
     private UIToggle m_VoiceToggle;
     private UIToggle m_ShakeToggle;
 
@@ -74,7 +74,7 @@ public class MainUI : MonoBehaviour
     private GameObject m_UnitLose;
 
     private GameObject m_UIWeapon;
-    private Transform m_vUIWeaponTrans;
+    private Transform m_UIWeaponTrans;
 
     private PlayerData m_Data = ServerDataSystem.GetInstance().PlayerLocalData;
 
@@ -201,11 +201,11 @@ public class MainUI : MonoBehaviour
         m_SettingScale = m_SettingBtn.transform.Find("Container").GetComponent<TweenScale>();
 
         m_DamageToggle = m_Bottom.transform.Find(cfg_Prop1Name).GetComponent<UIToggle>();
-        m_DamageRangeToggle = m_Bottom.transform.Find(cfg_Prop2Name).GetComponent<UIToggle>();
+        m_SpeedToggle = m_Bottom.transform.Find(cfg_Prop2Name).GetComponent<UIToggle>();
         m_BlastToggle = m_Bottom.transform.Find(cfg_Prop3Name).GetComponent<UIToggle>();
-        // The fourth toggle is found under "Offline" (cfg_Prop5Name), not "Coin". Coin-scale
-        // upgrades are therefore never selectable from this screen.
-        m_CoinToggle = m_Bottom.transform.Find(cfg_Prop5Name).GetComponent<UIToggle>();
+        // The fourth toggle is "Offline" (cfg_Prop5Name); there is no "Coin" toggle, so coin-scale
+        // upgrades are never selectable from this screen.
+        m_OfflineToggle = m_Bottom.transform.Find(cfg_Prop5Name).GetComponent<UIToggle>();
 
         m_VoiceToggle = m_SettingScale.transform.Find("Voice").GetComponent<UIToggle>();
         m_ShakeToggle = m_SettingScale.transform.Find("Shake").GetComponent<UIToggle>();
@@ -216,9 +216,9 @@ public class MainUI : MonoBehaviour
         m_UpLevelBtn.onClick.Add(new EventDelegate(this.UpLevel));
 
         m_DamageToggle.onChange.Add(new EventDelegate(this.OnUpLevelToggleChanged));
-        m_DamageRangeToggle.onChange.Add(new EventDelegate(this.OnUpLevelToggleChanged));
+        m_SpeedToggle.onChange.Add(new EventDelegate(this.OnUpLevelToggleChanged));
         m_BlastToggle.onChange.Add(new EventDelegate(this.OnUpLevelToggleChanged));
-        m_CoinToggle.onChange.Add(new EventDelegate(this.OnUpLevelToggleChanged));
+        m_OfflineToggle.onChange.Add(new EventDelegate(this.OnUpLevelToggleChanged));
         m_ChangeWeaponBtn.onClick.Add(new EventDelegate(this.OnChangeWeaponBtn));
         m_UnitWeaponBtn.onClick.Add(new EventDelegate(this.OnUnitClick));
         m_MultiWeaponBtn.onClick.Add(new EventDelegate(this.OnMultiWeaponBtn));
@@ -525,14 +525,14 @@ public class MainUI : MonoBehaviour
     private void OnOfflineOKBtn()
     {
         m_OfflineBoard.SetActive(false);
-        ServerDataSystem.GetInstance().AddCoin(m_lCurOfflineCoin);
+        ServerDataSystem.GetInstance().AddCoin(m_nCurOfflineCoin);
         SoundMgr.GetInstance().Play2DSound(AudioType.Reward);
         UpdateCoin();
         // Clears the pending amount after granting it so a second tap cannot grant it again.
-        m_lCurOfflineCoin = 0;
+        m_nCurOfflineCoin = 0;
     }
 
-    private decimal m_lCurOfflineCoin = 0;
+    private decimal m_nCurOfflineCoin = 0;
 
     private void OnOfflineVedioBtn()
     {
@@ -543,11 +543,11 @@ public class MainUI : MonoBehaviour
                 m_OfflineBoard.SetActive(false);
                 // The ad path grants twice the pending amount. Example: 150 pending gives 300.
                 // This matches the doubled figure SetOfflineUI shows on the video button.
-                decimal AddCoin = m_lCurOfflineCoin * 2;
+                decimal AddCoin = m_nCurOfflineCoin * 2;
                 ServerDataSystem.GetInstance().AddCoin(AddCoin);
                 SoundMgr.GetInstance().Play2DSound(AudioType.Reward);
                 UpdateCoin();
-                m_lCurOfflineCoin = 0;
+                m_nCurOfflineCoin = 0;
             }
         });
     }
@@ -733,10 +733,10 @@ public class MainUI : MonoBehaviour
 
     private void InitUIWeaponPos()
     {
-        m_vUIWeaponTrans = GameObject.Find("UIWeaponPos").transform;
+        m_UIWeaponTrans = GameObject.Find("UIWeaponPos").transform;
         // The weapon anchor survives scene loads with the UI. It is found by name in the scene
         // that is current when InitUI runs.
-        DontDestroyOnLoad(m_vUIWeaponTrans);
+        DontDestroyOnLoad(m_UIWeaponTrans);
     }
 
     private void InitSetting()
@@ -846,9 +846,9 @@ public class MainUI : MonoBehaviour
         m_UIWeapon = ResourceMgr.CreateUIWeapon(desc);
         if (m_UIWeapon != null)
         {
-            m_UIWeapon.transform.parent = m_vUIWeaponTrans;
-            m_UIWeapon.transform.position = m_vUIWeaponTrans.position;
-            m_UIWeapon.transform.forward = m_vUIWeaponTrans.forward;
+            m_UIWeapon.transform.parent = m_UIWeaponTrans;
+            m_UIWeapon.transform.position = m_UIWeaponTrans.position;
+            m_UIWeapon.transform.forward = m_UIWeaponTrans.forward;
             // The type is recorded only on success. If CreateUIWeapon returns null, m_UIWeapon is
             // null and the EnableUIWeapon call below throws.
             m_eCurWeaponType = desc.eType;
@@ -1206,13 +1206,13 @@ public class MainUI : MonoBehaviour
 
     private void SetOfflineUI()
     {
-        m_lCurOfflineCoin = ServerDataSystem.GetInstance().CurOfflineCoin();
+        m_nCurOfflineCoin = ServerDataSystem.GetInstance().CurOfflineCoin();
         // Both buttons hold a child named "Coin", the same string as cfg_Prop4Name. That is why
         // the prop constant is reused as a path here.
-        m_OfflineOkBtn.transform.Find(cfg_Prop4Name).GetComponent<UILabel>().text = "$ " + GameTool.FormatCoin(m_lCurOfflineCoin);
+        m_OfflineOkBtn.transform.Find(cfg_Prop4Name).GetComponent<UILabel>().text = "$ " + GameTool.FormatCoin(m_nCurOfflineCoin);
         // The video button shows double the base amount, matching what OnOfflineVedioBtn grants.
-        m_OfflineVedioBtn.transform.Find(cfg_Prop4Name).GetComponent<UILabel>().text = "$ " + GameTool.FormatCoin(m_lCurOfflineCoin * 2);
-        m_OfflineBoard.transform.Find("Bottom/Coin").GetComponent<UILabel>().text = "$ " + GameTool.FormatCoin(m_lCurOfflineCoin);
+        m_OfflineVedioBtn.transform.Find(cfg_Prop4Name).GetComponent<UILabel>().text = "$ " + GameTool.FormatCoin(m_nCurOfflineCoin * 2);
+        m_OfflineBoard.transform.Find("Bottom/Coin").GetComponent<UILabel>().text = "$ " + GameTool.FormatCoin(m_nCurOfflineCoin);
         m_OfflineBoard.SetActive(true);
     }
 

@@ -56,12 +56,12 @@ public class ServerDataSystem
     {
         TimeSpan span = DateTime.Now - PlayerLocalData.OfflineData;
         // The span is measured in hours and capped at 2, so five hours away earn the same as two.
-        double dOfflineSecond = span.TotalHours;
-        if (dOfflineSecond > 2.0f)
+        double dOfflineHour = span.TotalHours;
+        if (dOfflineHour > 2.0f)
         {
-            dOfflineSecond = 2.0f;
+            dOfflineHour = 2.0f;
         }
-        return Config.CalcOfflineCoin(PlayerLocalData.OfflineCoinScaleLevel, dOfflineSecond);
+        return Config.CalcOfflineCoin(PlayerLocalData.OfflineCoinScaleLevel, dOfflineHour);
     }
 
     public int CurPassLevel()

@@ -38,7 +38,7 @@ public class ShopUI : MonoBehaviour
         m_SelectDesc1 = transform.Find("IntroContent/Desc1").GetComponent<UILabel>();
         m_SelectDesc2 = transform.Find("IntroContent/Desc2").GetComponent<UILabel>();
         m_LockDesc = transform.Find("IntroContent/LockDesc").GetComponent<UILabel>();
-        m_3DTrans = transform.Find("IntroContent/Select").GetComponent<UISprite>();
+        m_3DSprite = transform.Find("IntroContent/Select").GetComponent<UISprite>();
         
         m_Table = transform.Find("ItemContent/View/Table").GetComponent<UITable>();
 
@@ -275,7 +275,7 @@ public class ShopUI : MonoBehaviour
         }
     }
 
-    private UISprite m_3DTrans;
+    private UISprite m_3DSprite;
     private Transform m_IntroTrans;
 
     private void UpdateSelectWeapon()
@@ -295,7 +295,7 @@ public class ShopUI : MonoBehaviour
         Vector3 vLocalScale = m_IntroTrans.localScale;
         // The preview rect comes from the Select sprite's position in this panel, with its size
         // scaled by the intro panel's scale.
-        Shop3DUI.Init3DWeapon(desc, transform.InverseTransformPoint( m_3DTrans.transform.position), m_3DTrans.width * vLocalScale.x, m_3DTrans.height * vLocalScale.y);
+        Shop3DUI.Init3DWeapon(desc, transform.InverseTransformPoint( m_3DSprite.transform.position), m_3DSprite.width * vLocalScale.x, m_3DSprite.height * vLocalScale.y);
         // Keeps the preview hidden when selection happens while the shop is inactive.
         Shop3DUI.Enable3DUI(gameObject.activeSelf);
     }

@@ -607,14 +607,14 @@ public class ThirdPartEventTool
 {
     static bool IsEventInit = false;
 
-    const string szEventID = "APPSFLYER_DEV_KEY";
+    const string szDevKey = "APPSFLYER_DEV_KEY";
 
     public static void Init()
     {
-        AppsFlyer.setAppsFlyerKey(szEventID);
+        AppsFlyer.setAppsFlyerKey(szDevKey);
         AppsFlyer.setAppID(Application.identifier);
         // The second argument names the object that is meant to receive the tracker callbacks.
-        AppsFlyer.init(szEventID,
+        AppsFlyer.init(szDevKey,
                             "AppsFlyerTrackerCallbacks");
         IsEventInit = true;
     }

@@ -11,7 +11,7 @@ public class UILoading : MonoBehaviour
 {
     public static string g_CurLoadFightSceneName = string.Empty;
 
-    private UISlider m_Notice;
+    private UISlider m_Bar;
     private UILabel m_Label;
 
     /// <summary>
@@ -45,7 +45,7 @@ public class UILoading : MonoBehaviour
         Transform trans = transform.Find("Container/Bar");
         if (trans != null)
         {
-            m_Notice = trans.GetComponent<UISlider>();
+            m_Bar = trans.GetComponent<UISlider>();
         }
         trans = transform.Find("Label");
         if (trans != null)
@@ -69,9 +69,9 @@ public class UILoading : MonoBehaviour
 
     void SetBarValue(float value)
     {
-        if (m_Notice != null)
+        if (m_Bar != null)
         {
-            m_Notice.value = value;
+            m_Bar.value = value;
         }
         if (m_Label != null)
         {
@@ -143,16 +143,16 @@ public class UILoading : MonoBehaviour
         Shader.WarmupAllShaders();
     }
 
-    IEnumerator DelayLoadScene(float start, float end)
+    IEnumerator DelayLoadScene(float range, float offset)
     {
         string sceneName = string.IsNullOrEmpty(g_CurLoadFightSceneName) ? "Main" : g_CurLoadFightSceneName;
-        AsyncOperation option = SceneManager.LoadSceneAsync(sceneName);
-        while (!option.isDone)
+        AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
+        while (!operation.isDone)
         {
-            // Maps async progress onto the range: value = progress * start + end, so (20, 80)
+            // Maps async progress onto the range: value = progress * range + offset, so (20, 80)
             // gives 80 to 100, and (1, 0) in fight mode only reaches 1 until the final jump to
             // 100.
-            fCurPercent = option.progress * start + end;
+            fCurPercent = operation.progress * range + offset;
             yield return frameWait;
         }
         fCurPercent = 100;

@@ -191,7 +191,7 @@ namespace Game
             }
 
             Monster monster = GetMonster(other.transform);
-            GameObject vHitObj = other.transform.gameObject;
+            GameObject oHitObj = other.transform.gameObject;
             if (monster != null)
             {
                 if (monster.eGroup != MonsterGroup.Obstacle)
@@ -201,7 +201,7 @@ namespace Game
                     // object that is going away.
                     if (monster.isDead)
                     {
-                        vHitObj = null;
+                        oHitObj = null;
                     }
                     // A non-blasting hit keeps the bullet flying, so it pierces unless its damage
                     // is 0 or less.
@@ -227,10 +227,10 @@ namespace Game
                 SetState(BulletState.HitOther);
             }
                        
-            if (vHitObj != null)
+            if (oHitObj != null)
             {
                 Vector3 vPos = other.ClosestPoint(m_BulletTrans.position);
-                CreateMask(vPos, (m_BulletTrans.position - vPos).normalized, vHitObj);
+                CreateMask(vPos, (m_BulletTrans.position - vPos).normalized, oHitObj);
             }
         }
 
@@ -322,7 +322,7 @@ namespace Game
             Game.GameLogicSystem.GetInstance().Rules.ReportHitOther();
         }
 
-        private void CreateMask(Vector3 vPos,Vector3 vDir,GameObject vHitObj)
+        private void CreateMask(Vector3 vPos,Vector3 vDir,GameObject oHitObj)
         {
             // ClosestPoint returns the query point itself when the bullet is inside the collider,
             // so the zero direction falls back to the reverse of the bullet's heading.
@@ -333,7 +333,7 @@ namespace Game
             PlayEffect.PlayGameEffect(m_Desc.MaskEffect ,
                 vPos, 
                 vDir,
-                vHitObj,
+                oHitObj,
                 m_fHitShowTime);
         }
 

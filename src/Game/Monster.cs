@@ -148,10 +148,10 @@ namespace Game
         private void InitMonsterDefence()
         {
             //等级为1时，就是没有被减伤
-            LevelDesc Dec = TableMgr.GetInstance().GetLevelDesc(ServerDataSystem.GetInstance().CurPassLevel() + 1);
+            LevelDesc Desc = TableMgr.GetInstance().GetLevelDesc(ServerDataSystem.GetInstance().CurPassLevel() + 1);
             // Defence scales with base HP, the per-monster defence factor and the level scale,
             // truncated to int.
-            m_nDefence = (int)(m_Desc.HP * m_Desc.fDefense * Dec.fLevelAddDamageScale);
+            m_nDefence = (int)(m_Desc.HP * m_Desc.fDefense * Desc.fLevelAddDamageScale);
         }
 
         public bool IsHuman
@@ -426,8 +426,8 @@ namespace Game
             if (m_Desc.MonsterTalkIDlist != null && m_Desc.MonsterTalkIDlist.Count > 0)
             {
                 int nRandIndex = UnityEngine.Random.Range(0, m_Desc.MonsterTalkIDlist.Count);
-                WordDesc Dec = TableMgr.GetInstance().GetWordDesc(m_Desc.MonsterTalkIDlist[nRandIndex]);
-                m_Talk = UITalk.Say(Localization.Get(Dec.Key, true), m_TalkTrans, m_Desc.fTalkDeltaTime);
+                WordDesc Desc = TableMgr.GetInstance().GetWordDesc(m_Desc.MonsterTalkIDlist[nRandIndex]);
+                m_Talk = UITalk.Say(Localization.Get(Desc.Key, true), m_TalkTrans, m_Desc.fTalkDeltaTime);
             }
         }
 

@@ -80,7 +80,7 @@ namespace Game
                 m_Weapon.Clear();
             }
             Vector3 vTempWeaponEuler = Vector3.zero;
-            Vector3 vWeaponPos = m_WeaponTrans.eulerAngles;
+            Vector3 vWeaponAngle = m_WeaponTrans.eulerAngles;
             Vector3 vShootPosDeltaPos = Vector3.zero;
             float fRightPosOffset = 0.6f;
             for (int i = 0; i < desc.OnceShootBulletNum; i++)
@@ -100,7 +100,7 @@ namespace Game
                 }
                 vShootPosDeltaPos.x += fRightPos;
                 vTempWeaponEuler.y += fAngleDelta;
-                weapon.transform.eulerAngles = vWeaponPos + vTempWeaponEuler;
+                weapon.transform.eulerAngles = vWeaponAngle + vTempWeaponEuler;
                 weapon.transform.localPosition += vShootPosDeltaPos;
                 m_Weapon.Add(weapon);
             }
@@ -108,7 +108,7 @@ namespace Game
             m_ShipTrans.gameObject.SetActive(false);
         }
 
-        public void Move(Vector3 vDescPos, Vector3 vTargetAngle, Action CallBack = null)
+        public void Move(Vector3 vDestPos, Vector3 vTargetAngle, Action CallBack = null)
         {
             // A null callback keeps any earlier pending callback instead of clearing it, unlike
             // Wait.
@@ -116,12 +116,12 @@ namespace Game
             {
                 m_MoveCallBack = CallBack;
             }
-            m_vMoveTargetPos = vDescPos;
+            m_vMoveTargetPos = vDestPos;
             // Taken in the engine's own Euler form, the form DoRotation reads back, as MoveTool does.
             m_vRotationTargetAngle = MathTool.Do360To180(Quaternion.Euler(vTargetAngle).eulerAngles);
             // Phase one first turns to face the travel direction; the final angle is applied in
             // Move2nd.
-            m_vCurRotationAngle = MathTool.Do360To180(MathTool.ForwardToAngle((vDescPos - m_Trans.position).normalized));
+            m_vCurRotationAngle = MathTool.Do360To180(MathTool.ForwardToAngle((vDestPos - m_Trans.position).normalized));
             // The flags are reset here as well, since SetState does nothing when the state is
             // already Move1st.
             m_bShipMoveEnd = false;

@@ -747,15 +747,15 @@ namespace Game
             Desc.LevelType = TableReader.GetStringFromTable(cfg_LevelTableName, Index, "LevelType");
             // The Stage cell holds comma-separated stage IDs, parsed the same way; blank or
             // non-numeric parts are dropped.
-            string SceneStr = TableReader.GetStringFromTable(cfg_LevelTableName, Index, "Stage");
-            string[] arr = SceneStr.Split(',');
+            string StageStr = TableReader.GetStringFromTable(cfg_LevelTableName, Index, "Stage");
+            string[] arr = StageStr.Split(',');
             Desc.StageList = new List<int>();
-            int word;
+            int stageID;
             foreach (string str in arr)
             {
-                if (int.TryParse(str, out word))
+                if (int.TryParse(str, out stageID))
                 {
-                    Desc.StageList.Add(word);
+                    Desc.StageList.Add(stageID);
                 }
             }
             Desc.Unlock_PassLevelID = TableReader.GetIntFromTable(cfg_LevelTableName, Index, "Unlock_PassLevel");
@@ -789,12 +789,12 @@ namespace Game
             string MonsterIDStr = TableReader.GetStringFromTable(cfg_StageTableName, Index, "MonsterID");
             string[] arr = MonsterIDStr.Split(',');
             Desc.MonsterIDList = new List<int>();
-            int word;
+            int monsterID;
             foreach (string str in arr)
             {
-                if (int.TryParse(str, out word))
+                if (int.TryParse(str, out monsterID))
                 {
-                    Desc.MonsterIDList.Add(word);
+                    Desc.MonsterIDList.Add(monsterID);
                 }
             }
             Desc.TotalNum = TableReader.GetIntFromTable(cfg_StageTableName, Index, "MonsterNum");
@@ -817,12 +817,12 @@ namespace Game
             Desc.HardStageList = new List<int>();
             string HardStageStr = TableReader.GetStringFromTable(cfg_StageTableName, Index, "HardStage");
             string[] arrHard = HardStageStr.Split(',');
-            int wordHard;
+            int hardStageID;
             foreach (string str in arrHard)
             {
-                if (int.TryParse(str, out wordHard))
+                if (int.TryParse(str, out hardStageID))
                 {
-                    Desc.HardStageList.Add(wordHard);
+                    Desc.HardStageList.Add(hardStageID);
                 }
             }
             Desc.HardStageOpenPercent = TableReader.GetSingleFromTable(cfg_StageTableName, Index, "HardStageOpen");

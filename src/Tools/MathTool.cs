@@ -73,16 +73,16 @@ namespace Tools
         /// (|cur|+|dest|) with the path through ±180, and ties go through 0. E.g. 170 to -170
         /// compares 340 with 20, so it returns +speed across 180.
         /// </summary>
-        static public float CalcAngleDeltaAround180(float fCurAngle, float fDescAngle, float speed)
+        static public float CalcAngleDeltaAround180(float fCurAngle, float fDestAngle, float speed)
         {
-            if (fCurAngle * fDescAngle > 0.0f)
+            if (fCurAngle * fDestAngle > 0.0f)
             {
-                return (fDescAngle >= fCurAngle ?  speed : -speed);
+                return (fDestAngle >= fCurAngle ?  speed : -speed);
             }
             else
             {
                 float fClock = 0.0f;
-                float fCounterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDescAngle);
+                float fCounterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDestAngle);
                 if (fCurAngle > 0.0f)
                 {
                     fClock += (180.0f - fCurAngle);
@@ -92,18 +92,18 @@ namespace Tools
                     fClock += (180.0f + fCurAngle);
                 }
 
-                if (fDescAngle > 0.0f)
+                if (fDestAngle > 0.0f)
                 {
-                    fClock += (180.0f - fDescAngle);
+                    fClock += (180.0f - fDestAngle);
                 }
                 else
                 {
-                    fClock += (180.0f + fDescAngle);
+                    fClock += (180.0f + fDestAngle);
                 }
 
                 if (fClock >= fCounterClock)
                 {
-                    return (fCurAngle > fDescAngle ? -speed : speed);
+                    return (fCurAngle > fDestAngle ? -speed : speed);
                 }
                 return (fCurAngle > 0.0f ? speed : -speed);
             }
@@ -114,16 +114,16 @@ namespace Tools
         /// Makes the same choice but returns the signed delta: 170 to -170 gives +20, and 30 to -30
         /// gives -60.
         /// </summary>
-        static public float CalcAngleDeltaAround180(float fCurAngle, float fDescAngle)
+        static public float CalcAngleDeltaAround180(float fCurAngle, float fDestAngle)
         {
-            if (fCurAngle * fDescAngle > 0.0f)
+            if (fCurAngle * fDestAngle > 0.0f)
             {
-                return fDescAngle - fCurAngle;
+                return fDestAngle - fCurAngle;
             }
             else
             {
                 float fClock = 0.0f;
-                float fCounterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDescAngle);
+                float fCounterClock = Mathf.Abs(fCurAngle) + Mathf.Abs(fDestAngle);
                 if (fCurAngle > 0.0f)
                 {
                     fClock += (180.0f - fCurAngle);
@@ -133,18 +133,18 @@ namespace Tools
                     fClock += (180.0f + fCurAngle);
                 }
 
-                if (fDescAngle > 0.0f)
+                if (fDestAngle > 0.0f)
                 {
-                    fClock += (180.0f - fDescAngle);
+                    fClock += (180.0f - fDestAngle);
                 }
                 else
                 {
-                    fClock += (180.0f + fDescAngle);
+                    fClock += (180.0f + fDestAngle);
                 }
 
                 if (fClock >= fCounterClock)
                 {
-                    return (fCurAngle > fDescAngle ? -fCounterClock : fCounterClock);
+                    return (fCurAngle > fDestAngle ? -fCounterClock : fCounterClock);
                 }
                 return (fCurAngle > 0.0f ? fClock : -fClock);
             }

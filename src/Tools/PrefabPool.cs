@@ -19,50 +19,50 @@ namespace Tools
 
         public GameObject GetObject(ObjType eType, string BasePath)
         {
-            Queue<GameObject> aMonsterQueue = null;
-            GameObject oMonster = null;
-            if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+            Queue<GameObject> aObjQueue = null;
+            GameObject oObj = null;
+            if (!CacheDict.TryGetValue(eType, out aObjQueue))
             {
-                aMonsterQueue = CreateQueue(eType);
+                aObjQueue = CreateQueue(eType);
             }
-            if (aMonsterQueue.Count > 0)
+            if (aObjQueue.Count > 0)
             {
-                oMonster = aMonsterQueue.Dequeue();
+                oObj = aObjQueue.Dequeue();
             }
             else
             {
-                oMonster = CreateNew(eType, BasePath);
+                oObj = CreateNew(eType, BasePath);
             }
 
-            if (oMonster != null && oMonster.activeSelf == false)
+            if (oObj != null && oObj.activeSelf == false)
             {
-                oMonster.SetActive(true);
+                oObj.SetActive(true);
             }
-            else if (oMonster == null)
+            else if (oObj == null)
             {
                 DebugLogger.ShowLog("obj null Type:" + eType, LogLevel.Error);
             }
 
-            return oMonster;
+            return oObj;
         }
 
         public void RecycleGameObj(ObjType eType, GameObject obj)
         {
             InitRoot();
             InitUIRoot();
-            Queue<GameObject> aMonsterQueue = null;
-            if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+            Queue<GameObject> aObjQueue = null;
+            if (!CacheDict.TryGetValue(eType, out aObjQueue))
             {
-                aMonsterQueue = CreateQueue(eType);
+                aObjQueue = CreateQueue(eType);
             }
 
-            if (aMonsterQueue.Contains(obj))
+            if (aObjQueue.Contains(obj))
             {
                 DebugLogger.ShowLog("repeat destroy", LogLevel.Error);
             }
             else
             {
-                aMonsterQueue.Enqueue(obj);
+                aObjQueue.Enqueue(obj);
             }
 
             if ((int)eType >= 20000)
@@ -85,15 +85,15 @@ namespace Tools
             for (int nIndex = 1; nIndex < 12; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
-                Queue<GameObject> aMonsterQueue = null;
-                if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+                Queue<GameObject> aObjQueue = null;
+                if (!CacheDict.TryGetValue(eType, out aObjQueue))
                 {
-                    aMonsterQueue = CreateQueue(eType);
+                    aObjQueue = CreateQueue(eType);
                 }
-                GameObject oMonster = CreateNew(eType, BasePath);
-                oMonster.transform.parent = m_Root.transform;
-                oMonster.SetActive(false);
-                aMonsterQueue.Enqueue(oMonster);
+                GameObject oObj = CreateNew(eType, BasePath);
+                oObj.transform.parent = m_Root.transform;
+                oObj.SetActive(false);
+                aObjQueue.Enqueue(oObj);
             }
         }
 
@@ -103,15 +103,15 @@ namespace Tools
             for (int nIndex = 1001; nIndex < 1006; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
-                Queue<GameObject> aMonsterQueue = null;
-                if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+                Queue<GameObject> aObjQueue = null;
+                if (!CacheDict.TryGetValue(eType, out aObjQueue))
                 {
-                    aMonsterQueue = CreateQueue(eType);
+                    aObjQueue = CreateQueue(eType);
                 }
-                GameObject oMonster = CreateNew(eType, BasePath);
-                oMonster.transform.parent = m_Root.transform;
-                oMonster.SetActive(false);
-                aMonsterQueue.Enqueue(oMonster);
+                GameObject oObj = CreateNew(eType, BasePath);
+                oObj.transform.parent = m_Root.transform;
+                oObj.SetActive(false);
+                aObjQueue.Enqueue(oObj);
             }
         }
 
@@ -122,15 +122,15 @@ namespace Tools
             for (int nIndex = 5001; nIndex < 5028; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
-                Queue<GameObject> aMonsterQueue = null;
-                if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+                Queue<GameObject> aObjQueue = null;
+                if (!CacheDict.TryGetValue(eType, out aObjQueue))
                 {
-                    aMonsterQueue = CreateQueue(eType);
+                    aObjQueue = CreateQueue(eType);
                 }
-                GameObject oMonster = CreateNew(eType, BasePath);
-                oMonster.SetActive(false);
-                oMonster.transform.parent = m_Root.transform;
-                aMonsterQueue.Enqueue(oMonster);
+                GameObject oObj = CreateNew(eType, BasePath);
+                oObj.SetActive(false);
+                oObj.transform.parent = m_Root.transform;
+                aObjQueue.Enqueue(oObj);
             }
         }
 
@@ -140,15 +140,15 @@ namespace Tools
             for (int nIndex = 4001; nIndex < 4006; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
-                Queue<GameObject> aMonsterQueue = null;
-                if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+                Queue<GameObject> aObjQueue = null;
+                if (!CacheDict.TryGetValue(eType, out aObjQueue))
                 {
-                    aMonsterQueue = CreateQueue(eType);
+                    aObjQueue = CreateQueue(eType);
                 }
-                GameObject oMonster = CreateNew(eType, BasePath);
-                oMonster.SetActive(false);
-                oMonster.transform.parent = m_Root.transform;
-                aMonsterQueue.Enqueue(oMonster);
+                GameObject oObj = CreateNew(eType, BasePath);
+                oObj.SetActive(false);
+                oObj.transform.parent = m_Root.transform;
+                aObjQueue.Enqueue(oObj);
             }
         }
 
@@ -158,39 +158,39 @@ namespace Tools
             for (int nIndex = 20001; nIndex < 20003; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
-                Queue<GameObject> aMonsterQueue = null;
-                if (!CacheDict.TryGetValue(eType, out aMonsterQueue))
+                Queue<GameObject> aObjQueue = null;
+                if (!CacheDict.TryGetValue(eType, out aObjQueue))
                 {
-                    aMonsterQueue = CreateQueue(eType);
+                    aObjQueue = CreateQueue(eType);
                 }
-                GameObject oMonster = CreateNew(eType, BasePath);
-                oMonster.transform.parent = m_UIRoot.transform;
-                oMonster.transform.localPosition = vUIInitPos;
-                aMonsterQueue.Enqueue(oMonster);
+                GameObject oObj = CreateNew(eType, BasePath);
+                oObj.transform.parent = m_UIRoot.transform;
+                oObj.transform.localPosition = vUIInitPos;
+                aObjQueue.Enqueue(oObj);
             }
         }
 
         private Queue<GameObject> CreateQueue(ObjType eType)
         {
-            Queue<GameObject> aMonsterQueue = new Queue<GameObject>();
-            CacheDict[eType] = aMonsterQueue;
-            return aMonsterQueue;
+            Queue<GameObject> aObjQueue = new Queue<GameObject>();
+            CacheDict[eType] = aObjQueue;
+            return aObjQueue;
         }
 
         private GameObject CreateNew(ObjType eType, string BasePath)
         {
             string szPath = BasePath + "/" + eType.ToString();
 
-            GameObject oMonster = Resources.Load<GameObject>(szPath);
-            if (oMonster != null)
+            GameObject oObj = Resources.Load<GameObject>(szPath);
+            if (oObj != null)
             {
-                oMonster = Object.Instantiate(oMonster);
+                oObj = Object.Instantiate(oObj);
             }
             else
             {
                 DebugLogger.ShowLog("Monster is null:" + eType.ToString(), LogLevel.Error);
             }
-            return oMonster;
+            return oObj;
         }
 
         private void InitRoot()
