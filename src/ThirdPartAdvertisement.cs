@@ -201,10 +201,10 @@ public class MopubAds : ThirdPartAdvertisement
 
         // request ads from one or more AdUnitIds
         List<string> adList = new List<string>();
-        // Casts enum values 2 through 7 into types. This depends on the numeric layout of
-        // AdvertiseType, so adding or reordering members changes which units are preloaded. Any
-        // value with no mapping adds an empty string.
-        for (int i = 2; i < 8; i++)
+        // Casts the enum values between advertiseStart and advertiseEnd (2 through 7) into types, so
+        // a member added inside that range is preloaded too. Any value with no mapping adds an
+        // empty string.
+        for (int i = (int)AdvertiseType.advertiseStart + 1; i < (int)AdvertiseType.advertiseEnd; i++)
         {
             adList.Add(GetUnitIDByAdsType((AdvertiseType)i));
         }
@@ -530,7 +530,7 @@ public class UplTVAds : ThirdPartAdvertisement
         Debug.Log("===> actionForRewardLoadFail Callback at: " + placeId + ", fail reason: " + msg);
         // This SDK reports loads for rewarded video as a whole, not per placement, so all types 2
         // through 7 are marked together.
-        for (int i = 2; i < 8; i++)
+        for (int i = (int)AdvertiseType.advertiseStart + 1; i < (int)AdvertiseType.advertiseEnd; i++)
         {
             LoadDict[(AdvertiseType)i] = false;
         }
@@ -546,7 +546,7 @@ public class UplTVAds : ThirdPartAdvertisement
     void actionForRewardLoadSuccess(string placeId, string msg)
     {
         Debug.Log("===> actionForRewardLoadSuccess Callback at: " + placeId);
-        for (int i = 2; i < 8; i++)
+        for (int i = (int)AdvertiseType.advertiseStart + 1; i < (int)AdvertiseType.advertiseEnd; i++)
         {
             LoadDict[(AdvertiseType)i] = true;
         }

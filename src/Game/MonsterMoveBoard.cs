@@ -456,7 +456,7 @@ namespace Game
         {
             List<Vector3> posList = null;
             // A PosPrefab containing "undefined" means no prefab layout.
-            if (!m_CurDesc.PosPrefab.Contains("undefined"))
+            if (!m_CurDesc.PosPrefab.Contains(Tools.TableReader.Cfg_DefaultValue))
             {
                 GameObject posPrefab = ResourceMgr.LoadMonsterTypePrefab(m_CurDesc.PosPrefab);
                 if (posPrefab != null)
@@ -467,7 +467,7 @@ namespace Game
                         // Points with a state of 0 or below, or above the current PrefabStage, are
                         // left out; the rest are ordered by Group so monster types are assigned
                         // group by group.
-                        posList = wayPoints.Where(p => (int)p.eState > 0 && !((int)p.eState > (int)m_CurDesc.PrefabStage)).OrderBy(p => p.Group).Select(p => p.transform.localPosition).ToList<Vector3>();
+                        posList = wayPoints.Where(p => p.eState > WayPointType.WayPoint && !(p.eState > m_CurDesc.PrefabStage)).OrderBy(p => p.Group).Select(p => p.transform.localPosition).ToList<Vector3>();
                     }
                 }
             }

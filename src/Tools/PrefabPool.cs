@@ -65,7 +65,7 @@ namespace Tools
                 aObjQueue.Enqueue(obj);
             }
 
-            if ((int)eType >= 20000)
+            if (eType >= ObjType.UIPrefabStart)
             {
                 obj.transform.localPosition = vUIInitPos;
             }
@@ -82,7 +82,7 @@ namespace Tools
         public void InitWeapon(string BasePath)
         {
             InitRoot();
-            for (int nIndex = 1; nIndex < 12; nIndex++)
+            for (int nIndex = (int)ObjType.WeaponStart + 1; nIndex < (int)ObjType.WeaponEnd; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
                 Queue<GameObject> aObjQueue = null;
@@ -100,7 +100,7 @@ namespace Tools
         public void InitMonster(string BasePath)
         {
             InitRoot();
-            for (int nIndex = 1001; nIndex < 1006; nIndex++)
+            for (int nIndex = (int)ObjType.MonsterStart + 1; nIndex < (int)ObjType.MonsterEnd; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
                 Queue<GameObject> aObjQueue = null;
@@ -119,7 +119,7 @@ namespace Tools
         {
             InitRoot();
 
-            for (int nIndex = 5001; nIndex < 5028; nIndex++)
+            for (int nIndex = (int)ObjType.EffectStart + 1; nIndex < (int)ObjType.EffectEnd; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
                 Queue<GameObject> aObjQueue = null;
@@ -137,7 +137,7 @@ namespace Tools
         public void InitMoveBoard(string BasePath)
         {
             InitRoot();
-            for (int nIndex = 4001; nIndex < 4006; nIndex++)
+            for (int nIndex = (int)ObjType.MoveBoardStart + 1; nIndex < (int)ObjType.MoveBoardEnd; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
                 Queue<GameObject> aObjQueue = null;
@@ -155,7 +155,7 @@ namespace Tools
         public void InitUIPrefab(string BasePath)
         {
             InitUIRoot();
-            for (int nIndex = 20001; nIndex < 20003; nIndex++)
+            for (int nIndex = (int)ObjType.UIPrefabStart + 1; nIndex < (int)ObjType.UIPrefabEnd; nIndex++)
             {
                 ObjType eType = (ObjType)nIndex;
                 Queue<GameObject> aObjQueue = null;

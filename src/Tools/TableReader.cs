@@ -239,7 +239,7 @@ namespace Tools
             if (IndexCellName >= 0 && RowIndex >= 0 && RowIndex < Rows.Count)
             {
                 szResult = Rows[RowIndex].GetTextByCell(IndexCellName);
-                if (string.IsNullOrEmpty(szResult) || szResult == "undefined")
+                if (string.IsNullOrEmpty(szResult) || szResult == TableReader.Cfg_DefaultValue)
                 {
                     if (RowIndex != 0)
                     {
