@@ -27,13 +27,11 @@ public class GameInit : MonoBehaviour {
     {
         // Per-frame logic uses variable delta time, while weapons advance in FixedUpdate with the
         // fixed step.
-        float fdeltatime = Time.deltaTime;
-        GameLogicSystem.GetInstance().Simulate(fdeltatime);
+        GameLogicSystem.GetInstance().Simulate(Time.deltaTime);
     }
     void FixedUpdate()
     {
-        float fDeltaTime = Time.fixedDeltaTime;
-        GameLogicSystem.GetInstance().SimulateFix(fDeltaTime);
+        GameLogicSystem.GetInstance().SimulateFix(Time.fixedDeltaTime);
     }
 
 

@@ -488,7 +488,7 @@ public class MainUI : MonoBehaviour
                     // The label shows double the reward, but only RewardCoin more is added. The
                     // other half is granted outside this class. Example: reward 40 shows 80 and
                     // adds 40 here.
-                    m_BoardCoin.GetComponent<UILabel>().text = "[b]" + (RewardCoin * 2).ToString();
+                    m_BoardCoin.text = "[b]" + (RewardCoin * 2).ToString();
                     UISprite Icon = m_BoardCoin.transform.Find("Icon").GetComponent<UISprite>();
                     // Puts the coin icon just left of the label, half its width plus a 10 px gap.
                     // The width is read right after the text is set, so it reflects the new text
@@ -543,8 +543,7 @@ public class MainUI : MonoBehaviour
                 m_OfflineBoard.SetActive(false);
                 // The ad path grants twice the pending amount. Example: 150 pending gives 300.
                 // This matches the doubled figure SetOfflineUI shows on the video button.
-                decimal AddCoin = m_nCurOfflineCoin * 2;
-                ServerDataSystem.GetInstance().AddCoin(AddCoin);
+                ServerDataSystem.GetInstance().AddCoin(m_nCurOfflineCoin * 2);
                 SoundMgr.GetInstance().Play2DSound(AudioType.Reward);
                 UpdateCoin();
                 m_nCurOfflineCoin = 0;
@@ -561,8 +560,7 @@ public class MainUI : MonoBehaviour
                 // Closes the board before granting the coins, so the refreshed coin label is not
                 // hidden behind it.
                 onVideoCancel();
-                decimal Add = ServerDataSystem.GetInstance().Config.nShareCoin;
-                ServerDataSystem.GetInstance().AddCoin(Add);
+                ServerDataSystem.GetInstance().AddCoin(ServerDataSystem.GetInstance().Config.nShareCoin);
                 SoundMgr.GetInstance().Play2DSound(AudioType.Reward);
                 UpdateCoin();
             }
@@ -645,8 +643,7 @@ public class MainUI : MonoBehaviour
 	/// </summary>
 	private void UpdateCoin()
 	{
-		decimal Coin = m_Data.Coin;
-        m_PlayerCoin.text = cfg_szBold + GameTool.FormatCoin(Coin);
+        m_PlayerCoin.text = cfg_szBold + GameTool.FormatCoin(m_Data.Coin);
 
         // 当金币更新时，也需要更新各种属性最低金币
         UpdateProInfo();
@@ -768,11 +765,10 @@ public class MainUI : MonoBehaviour
 	private void _SetBloodPos(Vector3 vPos)
 	{
         // Tween 和 实际的 bar 在同一位置
-        var trans = m_BloodBarTween.transform;
         var uiPos = GameLogicSystem.GetInstance().WorldToUIPos(vPos);
 
 		m_BloodBar.transform.localPosition = uiPos;
-        trans.localPosition = uiPos;
+        m_BloodBarTween.transform.localPosition = uiPos;
 	}
     
 	public static void SetBlood(float percent)
@@ -841,8 +837,7 @@ public class MainUI : MonoBehaviour
         {
             ResourceMgr.DestroyObj(m_eCurWeaponType, m_UIWeapon);
         }
-        int CurWeaponID = m_Data.CurWeaponID;
-        WeaponDesc desc = TableMgr.GetInstance().GetWeaponDesc(CurWeaponID);
+        WeaponDesc desc = TableMgr.GetInstance().GetWeaponDesc(m_Data.CurWeaponID);
         m_UIWeapon = ResourceMgr.CreateUIWeapon(desc);
         if (m_UIWeapon != null)
         {
@@ -881,7 +876,7 @@ public class MainUI : MonoBehaviour
         }
         if (m_CoinTop.activeSelf != enable)
         {
-            m_CoinTop.gameObject.SetActive(enable);
+            m_CoinTop.SetActive(enable);
         }
         if (m_SettingBtn.gameObject.activeSelf != enable)
         {
@@ -915,9 +910,9 @@ public class MainUI : MonoBehaviour
 
     private void EnableExitBoard(bool enable)
     {
-        if (m_ExitBoard.gameObject.activeSelf != enable)
+        if (m_ExitBoard.activeSelf != enable)
         {
-            m_ExitBoard.gameObject.SetActive(enable);
+            m_ExitBoard.SetActive(enable);
         }
     }
 
@@ -1029,12 +1024,10 @@ public class MainUI : MonoBehaviour
 
     private decimal GetBottomCost(string Name, int level)
     {
-        decimal Cost = 0;
         // The cost depends only on the level, so every property at the same level costs the same.
         // Name is unused here.
         PowerDesc desc = TableMgr.GetInstance().GetPowerDesc(level);
-        Cost = desc.Cost;
-        return Cost;
+        return desc.Cost;
     }
 
     private string GetPropIcon(string Name)
@@ -1134,7 +1127,7 @@ public class MainUI : MonoBehaviour
             {
                 m_BoardCoin.gameObject.SetActive(true);
             }
-            m_BoardCoin.GetComponent<UILabel>().text = "[b]" + GetCoin.ToString();
+            m_BoardCoin.text = "[b]" + GetCoin.ToString();
             UISprite Icon = m_BoardCoin.transform.Find("Icon").GetComponent<UISprite>();
             Icon.transform.localPosition = Vector3.zero - new Vector3(m_BoardCoin.width * 0.5f + 10, 0);
         }

@@ -49,8 +49,7 @@ public class ServerDataSystem
 
     public TimeSpan CalcOfflineTime()
     {
-        TimeSpan time = DateTime.Now - PlayerLocalData.OfflineData;
-        return time;
+        return DateTime.Now - PlayerLocalData.OfflineData;
     }
     public decimal CurOfflineCoin()
     {

@@ -38,14 +38,14 @@ public struct ConfigDesc
     {
         // The offline multiplier comes from the player's stored OfflineCoinScaleLevel, not from
         // the level argument.
-        PowerDesc PowerDesc = Game.TableMgr.GetInstance().GetPowerDesc(ServerDataSystem.GetInstance().PlayerLocalData.OfflineCoinScaleLevel);
+        PowerDesc desc = Game.TableMgr.GetInstance().GetPowerDesc(ServerDataSystem.GetInstance().PlayerLocalData.OfflineCoinScaleLevel);
         // Offline earnings multiply five factors: base, the square of the power level's
         // OfflineCoin, both per-level scales and the hours away. For example, a base of 10,
         // OfflineCoin 2, level 10 with both scales at 0.1, and 3 hours gives 10 * 4 * 2 * 2 * 3 =
         // 480. The squaring and scales run in float, so large values lose precision before they
         // are converted back to decimal.
         return nOfflineBase              //基础
-                * (decimal)Mathf.Pow((float)PowerDesc.OfflineCoin,2.0f)      //离线倍数
+                * (decimal)Mathf.Pow(desc.OfflineCoin,2.0f)      //离线倍数
                 * (decimal)CalcPassLevelDamageScale(level)              //关卡加成
                 * (decimal)CalcPassLevelCoinScale(level)                //关卡金币
                 * (decimal)hour;

@@ -27,7 +27,7 @@ public class WeaponUIItem : MonoBehaviour
         WeaponUIItem Item = null;
         if (Temp != null)
         {
-            Temp = GameObject.Instantiate(Temp) as GameObject;
+            Temp = GameObject.Instantiate(Temp);
             Temp.transform.parent = parent;
             Temp.transform.localScale = Vector3.one;
             Item = NGUITools.AddMissingComponent<WeaponUIItem>(Temp);

@@ -386,8 +386,7 @@ namespace Game
 
         List<Vector3> CalcMonsterLocalPosList()
         {
-            List<Vector3> posList = null;
-            posList = LoadPrefabPos();
+            List<Vector3> posList = LoadPrefabPos();
             // Prefab points win when present; a built-in formation is only used when the prefab
             // gives no points.
             if (posList == null || posList.Count <= 0)

@@ -155,8 +155,7 @@ namespace Game
         /// </summary>
         public static GameObject CreateEffect(ObjType eType)
         {
-            GameObject instance = GetInstance().m_Pool.GetObject(eType, cfg_EffectsBasePath);
-            return instance;
+            return GetInstance().m_Pool.GetObject(eType, cfg_EffectsBasePath);
         }
 
         /// <summary>
@@ -239,9 +238,7 @@ namespace Game
         {
             // Loaded straight from Resources without pooling or instantiating, so this returns the
             // prefab asset itself.
-            GameObject obj = Resources.Load<GameObject>(cfg_WayPointPath + "/" + Name);
-
-            return obj;
+            return Resources.Load<GameObject>(cfg_WayPointPath + "/" + Name);
         }
 
         /// <summary>

@@ -618,9 +618,8 @@ namespace Game
         /// The sound table has no ID column; the argument is used directly as a row index, so it
         /// must lie between 0 and the row count minus 1.
         /// </summary>
-        private SoundDesc ReadSoundDesc(int id)
+        private SoundDesc ReadSoundDesc(int index)
         {
-            int index = id;
             return ReadSoundDescByRowIndex(index);
         }
 
@@ -674,7 +673,7 @@ namespace Game
             Desc.NameKey = TableReader.GetStringFromTable(cfg_WeaponTableName, Index, "NameKey");
             Desc.DescKey = TableReader.GetStringFromTable(cfg_WeaponTableName, Index, "DescKey");
             Desc.eType = (ObjType)TableReader.GetIntFromTable(cfg_WeaponTableName, Index, "WeaponType");
-            Desc.DamageScale = (TableReader.GetSingleFromTable(cfg_WeaponTableName, Index, "DamageScale"));
+            Desc.DamageScale = TableReader.GetSingleFromTable(cfg_WeaponTableName, Index, "DamageScale");
             Desc.nBulletID = TableReader.GetIntFromTable(cfg_WeaponTableName, Index, "BulletID");
             Desc.ShootSpeed = TableReader.GetSingleFromTable(cfg_WeaponTableName, Index, "ShootSpeed");
             Desc.MaxDistance = TableReader.GetSingleFromTable(cfg_WeaponTableName, Index, "Distance");

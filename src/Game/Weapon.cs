@@ -138,7 +138,7 @@ namespace Game
             MonsterMoveBoard move = GameLogicSystem.GetInstance().Board;
             // The weapon stays visible in Ready only while a board exists and is turning;
             // otherwise it is hidden.
-            gameObject.SetActive((move != null && move.IsTurning) ? true : false);
+            gameObject.SetActive(move != null && move.IsTurning);
         }
 
         /// <summary>
@@ -329,7 +329,7 @@ namespace Game
                 m_FireEffect.transform.parent = m_FireTrans;
                 m_FireEffect.transform.forward = m_FireTrans.forward;
                 m_FireEffect.transform.position = m_FireTrans.position;
-                m_FireEffect.gameObject.SetActive(false);
+                m_FireEffect.SetActive(false);
             }
         }
 
