@@ -135,10 +135,10 @@ namespace Game
         /// </summary>
         private void EnterReadyState()
         {
-            MonsterMoveBoard move = GameLogicSystem.GetInstance().Board;
+            MonsterMoveBoard board = GameLogicSystem.GetInstance().Board;
             // The weapon stays visible in Ready only while a board exists and is turning;
             // otherwise it is hidden.
-            gameObject.SetActive(move != null && move.IsTurning);
+            gameObject.SetActive(board != null && board.IsTurning);
         }
 
         /// <summary>
